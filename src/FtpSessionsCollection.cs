@@ -1,0 +1,8 @@
+using Microsoft.Web.Administration;
+
+/// <summary>
+/// Represents collection of FtpSessionElement
+/// </summary>
+internal sealed class FtpSessionsCollection : ConfigurationElementCollectionBase<FtpSessionElement>
+{
+}

@@ -1,0 +1,2652 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.CompilerServices;
+using Microsoft.Web.Administration;
+using Microsoft.Win32;
+using System.Net;
+using System.Net.Sockets;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+
+
+internal partial class Module1
+{
+    [FixedAddressValueType]
+    internal static Globalization.Progress.State domainProgress;
+
+    [FixedAddressValueType]
+    internal static bool isInitialized;
+
+    [FixedAddressValueType]
+    internal static Globalization.Progress.State processProgress;
+
+    [FixedAddressValueType]
+    internal static Globalization.Progress.State exitProgress;
+
+    [FixedAddressValueType]
+    internal static int shutdownStarted;
+
+    [FixedAddressValueType]
+    internal static int unloadHandlersRegistered;
+
+    [FixedAddressValueType]
+    internal static Globalization.Progress.State startupProgress;
+
+    [FixedAddressValueType]
+    internal static ulong __exit_list_size_app_domain;
+
+    [FixedAddressValueType]
+    internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+
+    [FixedAddressValueType]
+    internal static unsafe delegate*<void>* __onexitend_app_domain;
+
+    [FixedAddressValueType]
+    internal static int nativeInitCount;
+
+    [FixedAddressValueType]
+    internal static unsafe void* threadDataHandle;
+
+    [FixedAddressValueType]
+    internal static a.cz nativeGlobal01;
+
+    [FixedAddressValueType]
+    internal static a.cz nativeGlobal02;
+
+    [FixedAddressValueType]
+    internal static a.dn nativeGlobal03;
+
+    [FixedAddressValueType]
+    internal static a.dc nativeGlobal04;
+
+    [FixedAddressValueType]
+    internal static a.dc nativeGlobal05;
+
+    [FixedAddressValueType]
+    internal static a.dq nativeGlobal06;
+
+    [FixedAddressValueType]
+    internal static a.dq nativeGlobal07;
+
+    [FixedAddressValueType]
+    internal static a.dk nativeGlobal08;
+
+    [FixedAddressValueType]
+    internal static a.di nativeGlobal09;
+
+    [FixedAddressValueType]
+    internal static a.db nativeGlobal10;
+
+    [FixedAddressValueType]
+    internal static a.fm nativeGlobal11;
+
+    [FixedAddressValueType]
+    internal static a.di nativeGlobal12;
+
+    [FixedAddressValueType]
+    internal static a.cz nativeGlobal13;
+
+    [FixedAddressValueType]
+    internal static a.cz nativeGlobal14;
+
+    [FixedAddressValueType]
+    internal static a.di nativeGlobal15;
+
+    [FixedAddressValueType]
+    internal static a.dc nativeGlobal16;
+
+    [FixedAddressValueType]
+    internal static a.dq nativeGlobal17;
+
+    [FixedAddressValueType]
+    internal static a.dk nativeGlobal18;
+
+    [FixedAddressValueType]
+    internal static a.di nativeGlobal19;
+
+    [FixedAddressValueType]
+    internal static a.db nativeGlobal20;
+
+    [FixedAddressValueType]
+    internal static a.dn nativeGlobal21;
+
+    [FixedAddressValueType]
+    internal static a.dq nativeGlobal22;
+
+    [FixedAddressValueType]
+    internal static a.dk nativeGlobal23;
+
+    [FixedAddressValueType]
+    internal static a.di nativeGlobal24;
+
+    [FixedAddressValueType]
+    internal static a.db nativeGlobal25;
+
+    [FixedAddressValueType]
+    internal static a.fm nativeGlobal26;
+
+    [FixedAddressValueType]
+    internal static a.di nativeGlobal27;
+
+    [FixedAddressValueType]
+    internal static a.dc nativeGlobal28;
+
+    [FixedAddressValueType]
+    internal static a.fm nativeGlobal29;
+
+    [FixedAddressValueType]
+    internal static a.di nativeGlobal30;
+
+    [FixedAddressValueType]
+    internal static a.dn nativeGlobal31;
+
+    [FixedAddressValueType]
+    internal static a.kv nativeGlobal32;
+
+    [FixedAddressValueType]
+    internal static a.kv nativeGlobal33;
+
+    [FixedAddressValueType]
+    internal static a.kv nativeGlobal34;
+
+    [FixedAddressValueType]
+    internal static a.kv nativeGlobal35;
+
+    [FixedAddressValueType]
+    internal static a.kv nativeGlobal36;
+
+    [FixedAddressValueType]
+    internal static a.dk nativeGlobal37;
+
+    [FixedAddressValueType]
+    internal static a.di nativeGlobal38;
+
+    [FixedAddressValueType]
+    internal static a.db nativeGlobal39;
+
+    [FixedAddressValueType]
+    internal static a.dk nativeGlobal40;
+
+    [FixedAddressValueType]
+    internal static a.fm nativeGlobal41;
+
+    [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, ExactSpelling = false, PreserveSig = true, SetLastError = false)]
+    [SuppressUnmanagedCodeSecurity]
+    [SecurityCritical]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    public unsafe static extern void* DecodePointer(void* Ptr);
+
+    [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, ExactSpelling = false, PreserveSig = true, SetLastError = false)]
+    [SuppressUnmanagedCodeSecurity]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [SecurityCritical]
+    public unsafe static extern void* EncodePointer(void* Ptr);
+
+    [DllImport("??2@YAPAXI@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe void* @new(ulong p0);
+
+    [DllImport("??1_Container_base0@std@@QEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void DestroyContainerBase([In][Out][ComAliasName("std::_Container_base0 *")] std._Container_base0* p0);
+
+    [DllImport("??0locale@std@@QEAA@_K@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe std.locale.id* ConstructLocaleId([In][Out][ComAliasName("std::locale::id *")] std.locale.id* p0, ulong p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("?_throw_bad_cast@std@@YAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void ThrowAllocationFailure();
+
+    [DllImport("??1type_info@@UEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void DestroyTypeInfo([ComAliasName("std::type_info *")] sbyte* p0);
+
+    [DllImport("??1.0.@?$_Body_1@P6APAX0AEAV?$_Container_proxy@D@std@@K@Z@std@@AEAA_NXZ@std@@AEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe void DestroyUnnamedBody([ComAliasName("<unnamed-type-$_Body_1>::~__se5_map")][In][Out] sbyte* p0);
+
+    [DllImport("?name@type_info@@QEBAPEBDXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe sbyte* GetTypeName(int p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("?_Copy_str@sys_error@std@@$$FQEAAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@2@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe sbyte* CopySysErrorString([ComAliasName("std::sys_error *")] int p0);
+
+    [DllImport("?__CxxUnregisterExceptionObject@@YAXPEAXH@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
+
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("__CxxQueryExceptionSize", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    internal static extern int __CxxQueryExceptionSize();
+
+    [DllImport("?__CxxDetectRethrow@@YAHPEAX@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int __CxxDetectRethrow(void* p0);
+
+    [DllImport("?__CxxRegisterExceptionObject@@YAHPEAXPEAUEHExceptionRecord@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("?__CxxExceptionFilter@@YAHPEAXPEAU_EXCEPTION_POINTERS@@HP6A?AV__CxxExceptionFrameHandler3@@XZ@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
+
+    [DllImport("??0exception@std@@QEAA@AEBQEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe std.exception* ConstructException([In][Out][ComAliasName("std::exception *")] std.exception* p0, [In][ComAliasName("std::exception *")] std.exception* p1);
+
+    [DllImport("_CxxThrowException", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void _CxxThrowException(void* p0, [In][ComAliasName("eh::_s__ThrowInfo *")] _s__ThrowInfo* p1);
+
+    [DllImport("??_V@YAXPEAX@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe void DeleteArray(void* p0);
+
+    [DllImport("??3@YAXPEAX@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void delete(void* p0);
+
+    [DllImport("??1exception@std@@UEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe void DestroyException([In][Out] std.exception* p0);
+
+    [DllImport("memmove", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void* memmove(void* p0, void* p1, ulong p2);
+
+    [DllImport("??4exception@std@@QEAAAEAV01@AEBV01@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe std.exception* ConstructException([In][Out][ComAliasName("std::exception *")] std.exception* p0, [In][ComAliasName("std::exception *__ptr64")] sbyte** p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("??1_Container_base0@std@@QEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void CopyContainerBase([In][Out][ComAliasName("std::_Container_base0 *")] std._Container_base0* p0, [In][ComAliasName("std::_Container_base0 *")] std._Container_base0* p1);
+
+    [SuppressUnmanagedCodeSecurity]
+    [DllImport("_purecall", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern int _purecall();
+
+    [DllImport("WideCharToMultiByte", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int WideCharToMultiByte(uint p0, uint p1, [ComAliasName("unsigned short *")][In] char* p2, int p3, [In][Out] sbyte* p4, int p5, [In] sbyte* p6, [ComAliasName("int *")][Out] int* p7);
+
+    [DllImport("?_Allocate@_Container_base0@std@@SAPEA_K_K@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern unsafe void* AllocateRaw(ulong p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void* _getFiberPtrId();
+
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    [DllImport("_amsg_exit", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    internal static extern void _amsg_exit(int p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void __security_init_cookie();
+
+    [DllImport("Sleep", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern void Sleep(uint p0);
+
+    [DllImport("_cexit", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [SuppressUnmanagedCodeSecurity]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static extern void _cexit();
+
+    [DllImport("__FrameUnwindFilter", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
+
+    [DllImport("terminate", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void terminate();
+
+    internal unsafe static void delete(void* A_0, void* A_1)
+    {
+    }
+
+    internal unsafe static void ReleaseIis75HttpError(IIS75HttpError* e)
+    {
+        DestroyIis7HttpError((IIS7HttpError*)e);
+    }
+
+    internal unsafe static void ReleaseStdXString(std.x* e)
+    {
+        TidyStdXString(e, true, 0uL);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsSameHandleValue(std.r* e, std.r* _Right)
+    {
+        if (*(long*)e != *(long*)_Right)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static void FreeGcHandle(ConfigBlock* e)
+    {
+        // Frees the handle stored in the block and zeroes the slot. A second call would then see a
+        // zero handle instead of a freed one.
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Free();
+        *(long*)e = 0L;
+    }
+
+    [SecuritySafeCritical]
+    internal unsafe static string GetHandleString(ConfigBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        return (string)gCHandle.Target;
+    }
+
+    internal unsafe static void ReleaseStdBuffer(std.ao* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static void FreeGcHandleBe(RequestBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Free();
+        *(long*)e = 0L;
+    }
+
+    [SecuritySafeCritical]
+    internal unsafe static ServerManagerFactory GetHandleServerManagerFactory(RequestBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        return (ServerManagerFactory)gCHandle.Target;
+    }
+
+    internal unsafe static std.r* CopyPointerValue(std.af* e, std.r* result)
+    {
+        *(long*)result = *(long*)e;
+        return result;
+    }
+
+    internal unsafe static void FreeAxNode(std.ay* e, std.ax* _Pnode)
+    {
+        delete((void*)_Pnode);
+    }
+
+    internal unsafe static std.bb* ConstructBb(std.bb* e, std.ax* _Pnode, std.ba* _Plist)
+    {
+        *(long*)e = (long)_Pnode;
+        return e;
+    }
+
+    internal unsafe static void DisposeAt(std.at* e, char** _Ptr)
+    {
+    }
+
+    internal unsafe static void DisposeAz(std.az* e, std.ax** _Ptr)
+    {
+    }
+
+    internal unsafe static std.ax* AllocateAx(ulong _Count, std.ax* unused)
+    {
+        // A zero count allocates nothing and returns null without reporting a failure. Callers
+        // must treat null as valid when they asked for zero elements.
+        void* memory = (void*)0;
+        if (_Count != 0uL)
+        {
+            // The cap keeps 32 * _Count within 64 bits. 576460752303423487 is (2^64 - 1) / 32, so
+            // a larger count would wrap around and allocate a block that is too small.
+            if (576460752303423487uL < _Count)
+            {
+                // The failure path returns null after the throw call, so the code after it never
+                // sees a block that is too small.
+                ThrowAllocationFailure();
+                return (std.ax*)null;
+            }
+            memory = @new(32uL * _Count);
+            if (memory == null)
+            {
+                ThrowAllocationFailure();
+                return (std.ax*)null;
+            }
+        }
+        return (std.ax*)memory;
+    }
+
+    internal unsafe static void ReleaseIis7HttpErrors(IIS75HttpErrors* e)
+    {
+        DestroyIis7HttpErrors((IIS7HttpErrors*)e);
+    }
+
+    internal unsafe static void SetIis75HttpErrorsAbsolutePaths(IIS75HttpErrors* e, [MarshalAs(UnmanagedType.U1)] bool value)
+    {
+        GetIis7HttpErrorsSection((IIS7HttpErrors*)e).AllowAbsolutePathsWhenDelegated = value;
+    }
+
+    internal unsafe static void ReleaseStdYString(std.y* e)
+    {
+        TidyStdString(e, true, 0uL);
+    }
+
+    internal unsafe static void ReleaseStdDzString(std.NativeLongBlock24C* e)
+    {
+        DestroyStdDzString(e);
+    }
+
+    internal unsafe static void ReleaseIis75IpSecurity(IIS75IpSecurity* e)
+    {
+        DestroyIpSecurity((IISIpSecurity*)e);
+    }
+
+    internal unsafe static void ReleaseIis75IpSecurityRestrictions(IIS75IpSecurityRestrictions* e)
+    {
+        DestroyIpSecurityRestrictions((IISIpSecurityRestrictions*)e);
+    }
+
+    internal unsafe static string ReturnMask(IIS75IpSecurityRestrictions* e, string ip, string mask)
+    {
+        return mask;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsBindingIis75(IIS75ServerManager* e, Binding binding)
+    {
+        return false;
+    }
+
+    internal unsafe static void ReleaseIis75VirtualDir(IIS75VirtualDir* e)
+    {
+        DestroyVirtualDir((IISVirtualDir*)e);
+    }
+
+    internal unsafe static void ReleaseStdEr(std.NativeLongHolder7* e)
+    {
+        ulong @value = (ulong)(*(long*)e);
+        if (@value != 0uL)
+        {
+            DeallocateStdEv((std.ev*)e, @value);
+        }
+    }
+
+    internal unsafe static void ReleaseStdEt(std.NativeLongHolder6* e)
+    {
+        ulong @value = (ulong)(*(long*)e);
+        if (@value != 0uL)
+        {
+            DeallocateStdEw((std.ew*)e, @value);
+        }
+    }
+
+    internal unsafe static void ReleaseIis75VirtualDirs(IIS75VirtualDirs.Enum* e)
+    {
+        DestroyVirtualDirsEnum((IISVirtualDirs.Enum*)e);
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static void FreeGcHandleFk(SessionBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Free();
+        *(long*)e = 0L;
+    }
+
+    internal unsafe static void SetApplicationPoolIdleAction(IIS7ApplicationPool* e, IApplicationPool.ProcessModelIdleTimeoutAction action)
+    {
+    }
+
+    internal unsafe static void ReleaseIis7ApplicationPools(IIS7ApplicationPools.Enum* e)
+    {
+        DestroyApplicationPoolsEnum((IISApplicationPools.Enum*)e);
+    }
+
+    [SecuritySafeCritical]
+    [DebuggerStepThrough]
+    internal unsafe static ConfigBlock* AllocateGcHandle(ConfigBlock* e)
+    {
+        // Allocates an empty normal handle whose target is set later. The block owns it until the
+        // matching Free call.
+        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
+        *(long*)e = (long)intPtr.ToPointer();
+        return e;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal unsafe static ConfigBlock* SetHandleString(ConfigBlock* e, string s)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Target = s;
+        return e;
+    }
+
+    [SecuritySafeCritical]
+    [DebuggerStepThrough]
+    internal unsafe static SessionBlock* AllocateGcHandleFk(SessionBlock* e)
+    {
+        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
+        *(long*)e = (long)intPtr.ToPointer();
+        return e;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static SessionBlock* SetStringEnumeratorHandle(SessionBlock* e, IEnumerator<string> s)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Target = s;
+        return e;
+    }
+
+    [SecuritySafeCritical]
+    internal unsafe static IEnumerator<string> GetHandleEnumerator(SessionBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        return (IEnumerator<string>)gCHandle.Target;
+    }
+
+    internal unsafe static void ReleaseStdGa(std.NativeLongBlock24D* e)
+    {
+        DestroyStdGa(e);
+    }
+
+    /// <summary>
+    /// Transfers ownership: the holder is cleared, so it won't release the pointer that is
+    /// returned.
+    /// </summary>
+    internal unsafe static IFastCgiApplication* TakeFastCgiApplication(std.fz* e)
+    {
+        long result = *(long*)e;
+        *(long*)e = 0L;
+        return (IFastCgiApplication*)result;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsIis7HttpErrorsEnabled(IIS7HttpErrors* e)
+    {
+        return false;
+    }
+
+    internal unsafe static void SetIis7HttpErrorsEnabled(IIS7HttpErrors* e, [MarshalAs(UnmanagedType.U1)] bool value)
+    {
+    }
+
+    /// <summary>
+    /// Self-assignment is skipped. Otherwise the target is emptied before the copy, so an alias
+    /// between e and s would read a freed buffer.
+    /// </summary>
+    internal unsafe static std.y* AssignStdString(std.y* e, std.y* s)
+    {
+        if (e != s)
+        {
+            TidyStdString(e, true, 0uL);
+            AssignStdStringCopy(e, s);
+        }
+        return e;
+    }
+
+    internal unsafe static void FreeGi(std.TaskQueue* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    internal unsafe static std.ReadCounter* ConstructGf(std.ReadCounter* e, std.LocaleContext* _Pnode, std.ErrorState* _Plist)
+    {
+        *(long*)e = (long)_Pnode;
+        return e;
+    }
+
+    internal unsafe static void FreeGz(std.StringPool* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    internal unsafe static std.RefCounter* ConstructRefCounter(std.RefCounter* e, std.WriteBarrier* _Pnode, std.CompareKey* _Plist)
+    {
+        *(long*)e = (long)_Pnode;
+        return e;
+    }
+
+    /// <summary>
+    /// Copies the shared process-model and other pool settings first, then the IdleTimeoutAction,
+    /// which is copied only for this pool type.
+    /// </summary>
+    internal unsafe static void CopyApplicationPoolSettings(IIS85ApplicationPools* e, ApplicationPool src, ApplicationPool dst)
+    {
+        CopyApplicationPoolProcessModel((IISApplicationPools*)e, src, dst);
+        dst.ProcessModel.IdleTimeoutAction = src.ProcessModel.IdleTimeoutAction;
+    }
+
+    internal unsafe static void ReleaseIis85ApplicationPools(IIS85ApplicationPools.Enum* e)
+    {
+        DestroyApplicationPoolsEnum((IISApplicationPools.Enum*)e);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsSslBindingIis85(IIS85ServerManager* e, Binding binding)
+    {
+        // Bit 1 of SslFlags marks the binding as using SNI.
+        return ((int)binding.SslFlags & 1) != 0;
+    }
+
+    internal unsafe static void ReleaseIis8VirtualDirs(IIS8VirtualDirs.Enum* e)
+    {
+        DestroyVirtualDirsEnum((IISVirtualDirs.Enum*)e);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsClientMappingsAuth(IISClientMappingsAuth* e)
+    {
+        return false;
+    }
+
+    internal unsafe static void SetClientMappingsAuth(IISClientMappingsAuth* e, [MarshalAs(UnmanagedType.U1)] bool enable)
+    {
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsClientMappingsAuthEnabled(IISClientMappingsAuth* e)
+    {
+        return false;
+    }
+
+    internal unsafe static void SetClientMappingsAuthEnabled(IISClientMappingsAuth* e, [MarshalAs(UnmanagedType.U1)] bool enable)
+    {
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsClientMappingsAuthAnonymous(IISClientMappingsAuth* e)
+    {
+        return false;
+    }
+
+    internal unsafe static void SetClientMappingsAuthAnonymous(IISClientMappingsAuth* e, [MarshalAs(UnmanagedType.U1)] bool enable)
+    {
+    }
+
+    internal unsafe static void ResetClientMappingsAuth(IISClientMappingsAuth* e)
+    {
+    }
+
+    internal unsafe static void SetClientMappingsCredentials(IISClientMappingsAuth* e, std.y* base64CertData, std.y* userName, std.y* password, [MarshalAs(UnmanagedType.U1)] bool enabled)
+    {
+    }
+
+    internal unsafe static void SetDenyByConcurrentRequestsEnabled(IISDynamicIpSecurityDenyByConcurrentRequests* e, [MarshalAs(UnmanagedType.U1)] bool enabled)
+    {
+    }
+
+    internal unsafe static void SetDenyByConcurrentRequestsLimit(IISDynamicIpSecurityDenyByConcurrentRequests* e, long requests)
+    {
+    }
+
+    internal unsafe static void SetDenyByRequestRateEnabled(IISDynamicIpSecurityDenyByRequestRate* e, [MarshalAs(UnmanagedType.U1)] bool enabled)
+    {
+    }
+
+    internal unsafe static void SetDenyByRequestRateLimit(IISDynamicIpSecurityDenyByRequestRate* e, long requests)
+    {
+    }
+
+    internal unsafe static void SetDenyByRequestRateInterval(IISDynamicIpSecurityDenyByRequestRate* e, long milliseconds)
+    {
+    }
+
+    internal unsafe static void ResetDynamicIpSecurity(IISDynamicIpSecurity* e)
+    {
+    }
+
+    internal unsafe static HandlerCollection GetHandlerCollectionFromIis7(IIS7Handlers* e)
+    {
+        return GetIis7HandlersSection(e).Handlers;
+    }
+
+    /// <summary>
+    /// Removes the first handler with the same name, then inserts the new one at index 0. This
+    /// makes it the first mapping in the collection and keeps its name unique. Only one match is
+    /// removed, because the loop breaks at once; removing while still enumerating would invalidate
+    /// the enumerator.
+    /// </summary>
+    internal unsafe static void ReplaceHandlerAtTop(IIS7Handlers* e, HandlerElement handler, HandlerCollection handlers)
+    {
+        foreach (HandlerElement item in handlers)
+        {
+            if (item.Name == handler.Name)
+            {
+                handlers.Remove(item);
+                break;
+            }
+        }
+        // Index 0 puts this mapping ahead of every inherited or existing mapping for the same
+        // path.
+        handlers.AddAt(0, handler);
+    }
+
+    /// <summary>
+    /// Builds new, unattached elements from the given collection. The caller still has to add them
+    /// to it. An empty or null ScriptProcessor leaves the attribute at its schema default instead
+    /// of writing an empty string.
+    /// </summary>
+    internal unsafe static List<HandlerElement> CreateHandlersFromInfo(IIS7Handlers* e, HandlerCollection handlers, List<HandlerInfo> handlerInfoList)
+    {
+        List<HandlerElement> list = new List<HandlerElement>();
+        foreach (HandlerInfo handlerInfo in handlerInfoList)
+        {
+            HandlerElement handlerElement = handlers.CreateElement();
+            handlerElement.Name = handlerInfo.Name;
+            handlerElement.Path = handlerInfo.Path;
+            handlerElement.Modules = handlerInfo.Modules;
+            handlerElement.Verb = handlerInfo.Verb;
+            if (!string.IsNullOrEmpty(handlerInfo.ScriptProcessor))
+            {
+                handlerElement.ScriptProcessor = handlerInfo.ScriptProcessor;
+            }
+            handlerElement.ResourceType = handlerInfo.ResourceType;
+            list.Add(handlerElement);
+        }
+        return list;
+    }
+
+    internal unsafe static List<string> GetIntegratedHandlerNames(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        list.Add("TraceHandler-Integrated-4.0");
+        list.Add("WebAdminHandler-Integrated-4.0");
+        list.Add("AssemblyResourceLoader-Integrated-4.0");
+        list.Add("PageHandlerFactory-Integrated-4.0");
+        list.Add("SimpleHandlerFactory-Integrated-4.0");
+        list.Add("WebServiceHandlerFactory-Integrated-4.0");
+        list.Add("HttpRemotingHandlerFactory-rem-Integrated-4.0");
+        list.Add("HttpRemotingHandlerFactory-soap-Integrated-4.0");
+        list.Add("aspq-Integrated-4.0");
+        list.Add("cshtm-Integrated-4.0");
+        list.Add("cshtml-Integrated-4.0");
+        list.Add("vbhtm-Integrated-4.0");
+        list.Add("vbhtml-Integrated-4.0");
+        list.Add("svc-Integrated-4.0");
+        list.Add("rules-Integrated-4.0");
+        list.Add("xoml-Integrated-4.0");
+        list.Add("xamlx-Integrated-4.0");
+        list.Add("ScriptHandlerFactoryAppServices-Integrated-4.0");
+        list.Add("ScriptResourceIntegrated-4.0");
+        list.Add("ExtensionlessUrlHandler-Integrated-4.0");
+        list.Add("aspq-ISAPI-4.0_32bit");
+        list.Add("aspq-ISAPI-4.0_64bit");
+        list.Add("AXD-ISAPI-4.0_32bit");
+        list.Add("AXD-ISAPI-4.0_64bit");
+        list.Add("cshtm-ISAPI-4.0_32bit");
+        list.Add("cshtm-ISAPI-4.0_64bit");
+        list.Add("cshtml-ISAPI-4.0_32bit");
+        list.Add("cshtml-ISAPI-4.0_64bit");
+        list.Add("ExtensionlessUrlHandler-ISAPI-4.0_32bit");
+        list.Add("ExtensionlessUrlHandler-ISAPI-4.0_64bit");
+        list.Add("HttpRemotingHandlerFactory-rem-ISAPI-4.0_32bit");
+        list.Add("HttpRemotingHandlerFactory-rem-ISAPI-4.0_64bit");
+        list.Add("HttpRemotingHandlerFactory-soap-ISAPI-4.0_32bit");
+        list.Add("HttpRemotingHandlerFactory-soap-ISAPI-4.0_64bit");
+        list.Add("PageHandlerFactory-ISAPI-4.0_32bit");
+        list.Add("PageHandlerFactory-ISAPI-4.0_64bit");
+        list.Add("rules-ISAPI-4.0_32bit");
+        list.Add("rules-ISAPI-4.0_64bit");
+        list.Add("SimpleHandlerFactory-ISAPI-4.0_32bit");
+        list.Add("SimpleHandlerFactory-ISAPI-4.0_64bit");
+        list.Add("svc-ISAPI-4.0_32bit");
+        list.Add("svc-ISAPI-4.0_64bit");
+        list.Add("vbhtm-ISAPI-4.0_32bit");
+        list.Add("vbhtm-ISAPI-4.0_64bit");
+        list.Add("vbhtml-ISAPI-4.0_32bit");
+        list.Add("vbhtml-ISAPI-4.0_64bit");
+        list.Add("WebServiceHandlerFactory-ISAPI-4.0_32bit");
+        list.Add("WebServiceHandlerFactory-ISAPI-4.0_64bit");
+        list.Add("xamlx-ISAPI-4.0_32bit");
+        list.Add("xamlx-ISAPI-4.0_64bit");
+        list.Add("xoml-ISAPI-4.0_32bit");
+        list.Add("xoml-ISAPI-4.0_64bit");
+        return list;
+    }
+
+    internal unsafe static List<string> GetIsapiHandlerNames2(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        list.Add("rules-Integrated");
+        list.Add("xoml-Integrated");
+        list.Add("svc-Integrated");
+        list.Add("TraceHandler-Integrated");
+        list.Add("WebAdminHandler-Integrated");
+        list.Add("AssemblyResourceLoader-Integrated");
+        list.Add("PageHandlerFactory-Integrated");
+        list.Add("SimpleHandlerFactory-Integrated");
+        list.Add("WebServiceHandlerFactory-Integrated");
+        list.Add("HttpRemotingHandlerFactory-rem-Integrated");
+        list.Add("HttpRemotingHandlerFactory-soap-Integrated");
+        list.Add("AXD-ISAPI-2.0");
+        list.Add("AXD-ISAPI-2.0-64");
+        list.Add("HttpRemotingHandlerFactory-rem-ISAPI-2.0");
+        list.Add("HttpRemotingHandlerFactory-rem-ISAPI-2.0-64");
+        list.Add("HttpRemotingHandlerFactory-soap-ISAPI-2.0");
+        list.Add("HttpRemotingHandlerFactory-soap-ISAPI-2.0-64");
+        list.Add("PageHandlerFactory-ISAPI-2.0");
+        list.Add("PageHandlerFactory-ISAPI-2.0-64");
+        list.Add("SimpleHandlerFactory-ISAPI-2.0");
+        list.Add("SimpleHandlerFactory-ISAPI-2.0-64");
+        list.Add("WebServiceHandlerFactory-ISAPI-2.0");
+        list.Add("WebServiceHandlerFactory-ISAPI-2.0-64");
+        list.Add("rules-ISAPI-2.0");
+        list.Add("rules-64-ISAPI-2.0");
+        list.Add("svc-ISAPI-2.0");
+        list.Add("svc-ISAPI-2.0-64");
+        list.Add("xoml-ISAPI-2.0");
+        list.Add("xoml-64-ISAPI-2.0");
+        return list;
+    }
+
+    internal unsafe static List<string> GetAspNetIsapi11HandlerNames(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        list.Add("ASPNET-ISAPI-1.1-HttpRemotingHandlerFactory-soap");
+        list.Add("ASPNET-ISAPI-1.1-HttpRemotingHandlerFactory-rem");
+        list.Add("ASPNET-ISAPI-1.1-WebServiceHandlerFactory");
+        list.Add("ASPNET-ISAPI-1.1-SimpleHandlerFactory");
+        list.Add("ASPNET-ISAPI-1.1-PageHandlerFactory");
+        list.Add("ASPNET-ISAPI-1.1-AXD");
+        return list;
+    }
+
+    /// <summary>
+    /// The order is Integrated 4.0 names, then the 2.0 names, then the ASP.NET 1.1 names.
+    /// Duplicates across the lists are kept.
+    /// </summary>
+    internal unsafe static List<string> GetAllHandlerNames(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        list.AddRange(GetIntegratedHandlerNames(e));
+        list.AddRange(GetIsapiHandlerNames2(e));
+        list.AddRange(GetAspNetIsapi11HandlerNames(e));
+        return list;
+    }
+
+    /// <summary>
+    /// Keeps only handlers whose names appear in the ColdFusion name list. Matching is
+    /// case-sensitive, because List.Contains uses ordinal string equality.
+    /// </summary>
+    internal unsafe static List<HandlerElement> FilterHandlersByName(IIS7Handlers* e, HandlerCollection handlers)
+    {
+        List<HandlerElement> list = new List<HandlerElement>();
+        List<string> list2 = GetColdFusionHandlerNames(e);
+        foreach (HandlerElement handler in handlers)
+        {
+            if (list2.Contains(handler.Name))
+            {
+                list.Add(handler);
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Creates detached copies in the given collection. Attributes left at their defaults are not
+    /// copied, so the copies keep their own defaults.
+    /// </summary>
+    internal unsafe static List<HandlerElement> CopyHandlerList(IIS7Handlers* e, HandlerCollection handlers, List<HandlerElement> handlerList)
+    {
+        List<HandlerElement> list = new List<HandlerElement>();
+        foreach (HandlerElement handler in handlerList)
+        {
+            HandlerElement handlerElement = handlers.CreateElement();
+            copyElementAttributes(handler, handlerElement);
+            list.Add(handlerElement);
+        }
+        return list;
+    }
+
+    internal unsafe static List<string> GetAspClassicHandlerNames(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        list.Add("ASPClassic");
+        list.Add("SecurityCertificate");
+        return list;
+    }
+
+    internal unsafe static List<string> GetSsincHandlerNames(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        list.Add("SSINC-stm");
+        list.Add("SSINC-shtm");
+        list.Add("SSINC-shtml");
+        return list;
+    }
+
+    internal unsafe static Dictionary<string, string> GetSsincExtensionMap(IIS7Handlers* e)
+    {
+        Dictionary<string, string> dictionary = new Dictionary<string, string>();
+        dictionary.Add("SSINC-htm", "*.htm");
+        dictionary.Add("SSINC-html", "*.html");
+        return dictionary;
+    }
+
+    /// <summary>
+    /// Returns the keys of the extension map, which are the handler names, not the extensions.
+    /// </summary>
+    internal unsafe static List<string> GetSsincExtensions(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        foreach (string key in GetSsincExtensionMap(e).Keys)
+        {
+            list.Add(key);
+        }
+        return list;
+    }
+
+    internal unsafe static List<string> GetStaticHandlerNames(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        list.Add("ISAPI-dll");
+        list.Add("CGI-exe");
+        list.Add("TRACEVerbHandler");
+        list.Add("StaticFile");
+        return list;
+    }
+
+    internal unsafe static List<string> GetColdFusionHandlerNames(IIS7Handlers* e)
+    {
+        List<string> list = new List<string>();
+        list.Add("hbmxmlHandler");
+        list.Add("cfswfHandler");
+        list.Add("cfrHandler");
+        list.Add("cfcHandler");
+        list.Add("cfmlHandler");
+        list.Add("cfmHandler");
+        return list;
+    }
+
+    /// <summary>
+    /// Clones the first SSINC handler found and retargets the copies to *.htm and *.html. If none
+    /// of the SSINC names exists, the result is empty. The copies carry only explicitly set
+    /// attributes of the source.
+    /// </summary>
+    internal unsafe static List<HandlerElement> CreateSsincHandlers(IIS7Handlers* e, HandlerCollection handlers)
+    {
+        List<HandlerElement> list = new List<HandlerElement>();
+        List<HandlerElement> list2 = FindHandlersByNames(e, GetSsincHandlerNames(e));
+        if (list2.Count != 0)
+        {
+            HandlerElement copyFromHandler = list2[0];
+            Dictionary<string, string> dictionary = GetSsincExtensionMap(e);
+            {
+                foreach (KeyValuePair<string, string> item in dictionary)
+                {
+                    HandlerElement handlerElement = handlers.CreateElement();
+                    copyElementAttributes(copyFromHandler, handlerElement);
+                    handlerElement.Name = item.Key;
+                    handlerElement.Path = item.Value;
+                    list.Add(handlerElement);
+                }
+                return list;
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Returns an empty list when installDir is null or empty, so callers can add the result
+    /// without checking. Version "4" selects php.exe and every other value, including null, selects
+    /// php-cgi.exe.
+    /// </summary>
+    internal unsafe static List<HandlerInfo> GetPhpCgiHandlerInfos(IIS7Handlers* e, string installDir, string version)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            string text = ((!(version == "4")) ? "\\php-cgi.exe" : "\\php.exe");
+            string text2 = installDir + text;
+            list.Add(new HandlerInfo("PHP-php", "*.php", "CgiModule", "*", text2, "Either"));
+            list.Add(new HandlerInfo("PHP-php3", "*.php3", "CgiModule", "*", text2, "Either"));
+            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "CgiModule", "*", text2, "Either"));
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Returns null when installDir is missing, unlike the list builders, which return an empty
+    /// list. Callers must check for null before adding the element.
+    /// </summary>
+    internal unsafe static HandlerElement CreatePhpCgiHandler(IIS7Handlers* e, string ext, HandlerCollection handlers, string installDir, string version)
+    {
+        if (string.IsNullOrEmpty(installDir))
+        {
+            return null;
+        }
+        string text = ((!(version == "4")) ? "\\php-cgi.exe" : "\\php.exe");
+        string scriptProcessor = installDir + text;
+        string verb = "*";
+        string modules = "CgiModule";
+        string path = "*." + ext;
+        string text2 = "PHP-" + ext;
+        HandlerElement obj = handlers.CreateElement();
+        obj.Name = text2;
+        obj.Path = path;
+        obj.Modules = modules;
+        obj.Verb = verb;
+        if (!string.IsNullOrEmpty(scriptProcessor))
+        {
+            obj.ScriptProcessor = scriptProcessor;
+        }
+        obj.ResourceType = "Either";
+        return obj;
+    }
+
+    internal unsafe static List<HandlerInfo> GetPhpIsapiHandlerInfos(IIS7Handlers* e, string installDir, string version)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            string text = ((!(version == "4")) ? "\\php5isapi.dll" : "\\sapi\\php4isapi.dll");
+            string text2 = installDir + text;
+            list.Add(new HandlerInfo("PHP-php", "*.php", "IsapiModule", "*", text2, "Either"));
+            list.Add(new HandlerInfo("PHP-php3", "*.php3", "IsapiModule", "*", text2, "Either"));
+            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "IsapiModule", "*", text2, "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static HandlerElement CreatePhpIsapiHandler(IIS7Handlers* e, string ext, HandlerCollection handlers, string installDir, string version)
+    {
+        if (string.IsNullOrEmpty(installDir))
+        {
+            return null;
+        }
+        string text = ((!(version == "4")) ? "\\php5isapi.dll" : "\\sapi\\php4isapi.dll");
+        string scriptProcessor = installDir + text;
+        string verb = "*";
+        string modules = "IsapiModule";
+        string path = "*." + ext;
+        string text2 = "PHP-" + ext;
+        HandlerElement obj = handlers.CreateElement();
+        obj.Name = text2;
+        obj.Path = path;
+        obj.Modules = modules;
+        obj.Verb = verb;
+        if (!string.IsNullOrEmpty(scriptProcessor))
+        {
+            obj.ScriptProcessor = scriptProcessor;
+        }
+        obj.ResourceType = "Either";
+        return obj;
+    }
+
+    internal unsafe static List<HandlerInfo> GetPhpFastCgiHandlerInfos(IIS7Handlers* e, string installDir, string version, string arguments)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            // FastCGI script processors put arguments after a '|'. With no arguments the separator
+            // is omitted, giving, for example, "C:\php\php-cgi.exe".
+            string text = ((!string.IsNullOrEmpty(arguments)) ? ("|" + arguments) : "");
+            string text2 = ((!(version == "4")) ? "php-cgi.exe" : "php.exe");
+            // For example, installDir "C:\php", version "5" and arguments "-c x.ini" give
+            // "C:\php\php-cgi.exe|-c x.ini".
+            string text3 = string.Format("{0}\\{1}{2}", installDir, text2, text);
+            list.Add(new HandlerInfo("PHP-php", "*.php", "FastCgiModule", "GET,HEAD,POST", text3, "Either"));
+            list.Add(new HandlerInfo("PHP-php3", "*.php3", "FastCgiModule", "GET,HEAD,POST", text3, "Either"));
+            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "FastCgiModule", "GET,HEAD,POST", text3, "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static HandlerElement CreatePhpFastCgiHandler(IIS7Handlers* e, string ext, HandlerCollection handlers, string installDir, string version, string arguments)
+    {
+        if (string.IsNullOrEmpty(installDir))
+        {
+            return null;
+        }
+        string text = ((!string.IsNullOrEmpty(arguments)) ? ("|" + arguments) : "");
+        string text2 = ((!(version == "4")) ? "php-cgi.exe" : "php.exe");
+        string scriptProcessor = $"{installDir}\\{text2}{text}";
+        string verb = "GET,HEAD,POST";
+        string modules = "FastCgiModule";
+        string path = "*." + ext;
+        string text3 = "PHP-" + ext;
+        HandlerElement obj = handlers.CreateElement();
+        obj.Name = text3;
+        obj.Path = path;
+        obj.Modules = modules;
+        obj.Verb = verb;
+        if (!string.IsNullOrEmpty(scriptProcessor))
+        {
+            obj.ScriptProcessor = scriptProcessor;
+        }
+        obj.ResourceType = "Either";
+        return obj;
+    }
+
+    internal unsafe static List<HandlerInfo> GetPerlCgiHandlerInfos(IIS7Handlers* e, string installDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            // The "%s" placeholders are passed through to the CGI module unchanged. The first one
+            // is quoted, so a script path with spaces stays one argument.
+            list.Add(new HandlerInfo("Perl-pl", "*.pl", "CgiModule", "GET,HEAD,POST", installDir + "\\bin\\perl.exe \"%s\" %s", "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static HandlerElement CreatePerlCgiHandler(IIS7Handlers* e, string ext, HandlerCollection handlers, string installDir)
+    {
+        if (string.IsNullOrEmpty(installDir))
+        {
+            return null;
+        }
+        string scriptProcessor = installDir + "\\bin\\perl.exe \"%s\" %s";
+        string verb = "GET,HEAD,POST";
+        string modules = "CgiModule";
+        string path = "*." + ext;
+        string text = "Perl-" + ext;
+        HandlerElement obj = handlers.CreateElement();
+        obj.Name = text;
+        obj.Path = path;
+        obj.Modules = modules;
+        obj.Verb = verb;
+        if (!string.IsNullOrEmpty(scriptProcessor))
+        {
+            obj.ScriptProcessor = scriptProcessor;
+        }
+        obj.ResourceType = "Either";
+        return obj;
+    }
+
+    internal unsafe static List<HandlerInfo> GetPerlIsapiHandlerInfos(IIS7Handlers* e, string installDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            list.Add(new HandlerInfo("Perl-plx", "*.plx", "IsapiModule", "GET,HEAD,POST", installDir + "\\bin\\perlis.dll", "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetPerlCgiPlHandlerInfos(IIS7Handlers* e, string installDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            list.Add(new HandlerInfo("Perl-cgi", "*.cgi", "CgiModule", "GET,HEAD,POST", installDir + "\\bin\\perl.exe \"%s\" %s", "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetPythonCgiHandlerInfos(IIS7Handlers* e, string installDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            list.Add(new HandlerInfo("Python-py", "*.py", "CgiModule", "*", installDir + "\\python.exe -u \"%s\" %s", "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static HandlerElement CreatePythonCgiHandler(IIS7Handlers* e, string ext, HandlerCollection handlers, string installDir)
+    {
+        if (string.IsNullOrEmpty(installDir))
+        {
+            return null;
+        }
+        string scriptProcessor = installDir + "\\python.exe -u \"%s\" %s";
+        string verb = "*";
+        string modules = "CgiModule";
+        string path = "*." + ext;
+        string text = "Python-" + ext;
+        HandlerElement obj = handlers.CreateElement();
+        obj.Name = text;
+        obj.Path = path;
+        obj.Modules = modules;
+        obj.Verb = verb;
+        if (!string.IsNullOrEmpty(scriptProcessor))
+        {
+            obj.ScriptProcessor = scriptProcessor;
+        }
+        obj.ResourceType = "Either";
+        return obj;
+    }
+
+    internal unsafe static List<HandlerInfo> GetMivaHandlerInfos(IIS7Handlers* e, string installDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            list.Add(new HandlerInfo("Miva-mvc", "*.mvc", "IsapiModule", "*", installDir + "\\mivavmiis.dll", "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetColdFusion8HandlerInfos(IIS7Handlers* e, string installDir, string wildcardDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        // ColdFusion 8 mappings need both directories. If either one is missing, no mappings are
+        // produced, including the wildcard.
+        if (!string.IsNullOrEmpty(installDir) && !string.IsNullOrEmpty(wildcardDir))
+        {
+            string text = installDir + "\\jrun_iis6.dll";
+            list.Add(new HandlerInfo("ColdFusion8-cfm", "*.cfm", "IsapiModule", "*", text, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-cfml", "*.cfml", "IsapiModule", "*", text, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-jsp", "*.jsp", "IsapiModule", "*", text, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-jws", "*.jws", "IsapiModule", "*", text, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-cfc", "*.cfc", "IsapiModule", "*", text, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-cfr", "*.cfr", "IsapiModule", "*", text, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-cfswf", "*.cfswf", "IsapiModule", "*", text, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-mxml", "*.mxml", "IsapiModule", "*", text, "Unspecified"));
+            // The wildcard mapping uses "*" both as its path and as its verb, so it matches every
+            // request.
+            string path = "*";
+            list.Add(new HandlerInfo("ColdFusion8-wildcard", path, "IsapiModule", path, wildcardDir + "\\jrun_iis6_wildcard.dll", "Unspecified"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetColdFusion9HandlerInfos(IIS7Handlers* e, string installDir, string wildcardDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir) && !string.IsNullOrEmpty(wildcardDir))
+        {
+            string text = installDir + "\\jrun_iis6.dll";
+            list.Add(new HandlerInfo("ColdFusion9-cfm", "*.cfm", "IsapiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-cfml", "*.cfml", "IsapiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-jsp", "*.jsp", "IsapiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-jws", "*.jws", "IsapiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-cfc", "*.cfc", "IsapiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-hbmxml", "*.hbmxml", "IsapiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-cfswf", "*.cfswf", "IsapiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-cfr", "*.cfr", "IsapiModule", "*", text, "Either"));
+            string path = "*";
+            list.Add(new HandlerInfo("ColdFusion9-wildcard", path, "IsapiModule", path, wildcardDir + "\\jrun_iis6_wildcard.dll", "Unspecified"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetZalnotorFastCgiHandlerInfos(IIS7Handlers* e, string installDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            string text = installDir + "\\php-cgi.exe|-dauto_prepend_file=auth.php";
+            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-php", "*.php", "FastCgiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-php3", "*.php3", "FastCgiModule", "*", text, "Either"));
+            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-html", "*.html", "FastCgiModule", "*", text, "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetDispatcherFastCgiHandlerInfos(IIS7Handlers* e, string installDir, string dispatcherPhpIniPath)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir) && !string.IsNullOrEmpty(dispatcherPhpIniPath))
+        {
+            // The ini path is wrapped in quotes, so a dispatcherPhpIniPath with spaces stays one
+            // argument after "-c".
+            string text = installDir + "\\php-cgi.exe|-c \"" + dispatcherPhpIniPath + "\\dispatcher-php.ini\"";
+            list.Add(new HandlerInfo("DispatcherEngine-FastCGI-php", "*.php", "FastCgiModule", "*", text, "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetZalnotorAgentHandlerInfos(IIS7Handlers* e, string installDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            list.Add(new HandlerInfo("Zalnotor-Agent", "agent.cgi", "CgiModule", "*", installDir + "\\zalnotor-agent.exe", "Unspecified"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetHordeFastCgiHandlerInfos(IIS7Handlers* e, string installDir, string hordeInstallDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir) && !string.IsNullOrEmpty(hordeInstallDir))
+        {
+            list.Add(new HandlerInfo("Horde-FastCGI-php", "*.php", "FastCgiModule", "*", installDir + "\\php-cgi.exe|-c \"" + hordeInstallDir + "\\conf\\php.ini\"", "Either"));
+        }
+        return list;
+    }
+
+    internal unsafe static List<HandlerInfo> GetZalnotorPerlHandlerInfos(IIS7Handlers* e, string installDir)
+    {
+        List<HandlerInfo> list = new List<HandlerInfo>();
+        if (!string.IsNullOrEmpty(installDir))
+        {
+            list.Add(new HandlerInfo("ZalnotorPerl-pl", "*.pl", "CgiModule", "GET,HEAD,POST", installDir + "\\bin\\perl.exe \"%s\" %s", "Either"));
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Builds the handlers for one engine type and then adjusts per-engine attributes. Types not
+    /// listed in the switch keep the values from CreateHandlersFromInfo.
+    /// </summary>
+    internal unsafe static List<HandlerElement> ApplyHandlerTypeSettings(IIS7Handlers* e, HandlerCollection handlers, IHandlers.HandlerType type)
+    {
+        List<HandlerElement> list = CreateHandlersFromInfo(e, handlers, GetHandlerInfosByType(e, type));
+        switch (type)
+        {
+            case IHandlers.HandlerType.IHandlers_HandlerType_HT_COLDFUSION8:
+                {
+                    foreach (HandlerElement item in list)
+                    {
+                        // Every ColdFusion 8 mapping except the wildcard gets ResponseBufferLimit
+                        // 0, so responses are not buffered. Only the wildcard gets RequireAccess
+                        // "None". The two settings are mutually exclusive per element.
+                        if (!(item.Name == "ColdFusion8-wildcard"))
+                        {
+                            item.ResponseBufferLimit = 0L;
+                        }
+                        else
+                        {
+                            item.RequireAccess = "None";
+                        }
+                    }
+                    break;
+                }
+            case IHandlers.HandlerType.IHandlers_HandlerType_HT_COLDFUSION9:
+                {
+                    foreach (HandlerElement item2 in list)
+                    {
+                        if (!(item2.Name == "ColdFusion9-wildcard"))
+                        {
+                            item2.ResponseBufferLimit = 0L;
+                        }
+                        else
+                        {
+                            item2.RequireAccess = "None";
+                        }
+                    }
+                    break;
+                }
+            // Both the PHP 5 FastCGI and module types drop response buffering on every mapping
+            // they create.
+            case IHandlers.HandlerType.IHandlers_HandlerType_HT_PHP5_FASTCGI:
+            case IHandlers.HandlerType.IHandlers_HandlerType_HT_PHP5_MODULE:
+                {
+                    foreach (HandlerElement item3 in list)
+                    {
+                        item3.ResponseBufferLimit = 0L;
+                    }
+                    break;
+                }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Writes a value only when it differs from the source. This avoids marking unchanged
+    /// attributes as set on the destination element.
+    /// </summary>
+    internal unsafe static void CopyFastCgiSettings(IIS7Handlers* e, FastCgiElement src, FastCgiElement dst)
+    {
+        if (dst.MaxInstances != src.MaxInstances)
+        {
+            dst.MaxInstances = src.MaxInstances;
+        }
+        if (dst.ActivityTimeout != src.ActivityTimeout)
+        {
+            dst.ActivityTimeout = src.ActivityTimeout;
+        }
+        if (dst.IdleTimeout != src.IdleTimeout)
+        {
+            dst.IdleTimeout = src.IdleTimeout;
+        }
+        if (dst.RequestTimeout != src.RequestTimeout)
+        {
+            dst.RequestTimeout = src.RequestTimeout;
+        }
+        if (dst.InstanceMaxRequests != src.InstanceMaxRequests)
+        {
+            dst.InstanceMaxRequests = src.InstanceMaxRequests;
+        }
+        if (dst.QueueLength != src.QueueLength)
+        {
+            dst.QueueLength = src.QueueLength;
+        }
+        if (dst.RapidFailsPerMinute != src.RapidFailsPerMinute)
+        {
+            dst.RapidFailsPerMinute = src.RapidFailsPerMinute;
+        }
+    }
+
+    internal unsafe static std.r* CopyStdAfValue(std.af* e, std.r* result)
+    {
+        *(long*)result = *(long*)e;
+        return result;
+    }
+
+    internal unsafe static void IsIpSecurityCheck(IIS7IpSecurity* e)
+    {
+        DestroyIpSecurity((IISIpSecurity*)e);
+    }
+
+    internal unsafe static void DisposeIpRestrictions(IIS7IpSecurityRestrictions* e)
+    {
+        DestroyIpSecurityRestrictions((IISIpSecurityRestrictions*)e);
+    }
+
+    /// <summary>
+    /// Turns a prefix length into a dotted or colon mask for the address family of ip. The mask
+    /// text comes back unchanged when it is not a non-negative integer, when ip does not parse, or
+    /// when the prefix is longer than the family allows (32 for IPv4, 128 for IPv6).
+    /// </summary>
+    internal unsafe static string ConvertMaskToAddress(IIS7IpSecurityRestrictions* e, string ip, string mask)
+    {
+        int result = 0;
+        if (int.TryParse(mask, out result) && result >= 0)
+        {
+            IPAddress address = null;
+            if (!IPAddress.TryParse(ip, out address))
+            {
+                return mask;
+            }
+            int num;
+            byte[] array;
+            if (AddressFamily.InterNetworkV6 == address.AddressFamily)
+            {
+                if (result > 128)
+                {
+                    return mask;
+                }
+                // A zero prefix is answered directly with the all-zero address. The loop below
+                // always starts from an all-ones mask, so it is never reached for this case.
+                if (result == 0)
+                {
+                    return "::";
+                }
+                // num counts the host bits, which are the low-order bits to clear. For example,
+                // /64 on IPv6 gives 128 - 64 = 64, which clears the last eight bytes.
+                num = 128 - result;
+                array = IPAddress.Parse("ffff:ffff:ffff:ffff:ffff:ffff:ffff:ffff").GetAddressBytes();
+            }
+            else
+            {
+                if (result > 32)
+                {
+                    return mask;
+                }
+                if (result == 0)
+                {
+                    return "0.0.0.0";
+                }
+                // For example, /20 gives num = 12. The last byte is zeroed, and the byte before it
+                // keeps its top 4 bits, which yields 255.255.240.0.
+                num = 32 - result;
+                array = IPAddress.Parse("255.255.255.255").GetAddressBytes();
+            }
+            // The walk runs from the last byte toward the first, clearing at most 8 host bits per
+            // byte.
+            int num2 = array.Length - 1;
+            if (num2 >= 0)
+            {
+                while (num > 0)
+                {
+                    // When 8 or more host bits remain, the whole byte belongs to the host part.
+                    if (num >= 8)
+                    {
+                        array[num2] = 0;
+                    }
+                    else if (result > 0)
+                    {
+                        // When fewer than 8 host bits remain, the shift keeps the network bits.
+                        // The cast drops the overflow, so 255 << 4 = 4080 becomes 240 (0xF0).
+                        array[num2] = (byte)(255 << num);
+                    }
+                    num -= 8;
+                    num2--;
+                    // This guard stops the index from going below the first byte. Because the
+                    // prefix is checked to be at least 1, the loop runs out of host bits before
+                    // that can happen.
+                    if (num2 < 0)
+                    {
+                        break;
+                    }
+                }
+            }
+            return new IPAddress(array).ToString();
+        }
+        return mask;
+    }
+
+    internal unsafe static void FreeExceptionHolder(std.ih* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    internal unsafe static std.il* CopyPointerValueIc(std.ic* e, std.il* result)
+    {
+        *(long*)result = *(long*)e;
+        return result;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsSameValueIa(std.ia* e, std.ia* _Right)
+    {
+        if (*(long*)e != *(long*)_Right)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    internal unsafe static std.ir* ConstructIr(std.ir* e, std.im* _Pnode, std.iq* _Plist)
+    {
+        *(long*)e = (long)_Pnode;
+        return e;
+    }
+
+    internal unsafe static void DisposeIt(std.it* e, std.im** _Ptr)
+    {
+    }
+
+    internal unsafe static std.im* AllocateIm(ulong _Count, std.im* unused)
+    {
+        void* memory = (void*)0;
+        if (_Count != 0uL)
+        {
+            // This is the same overflow guard for 72-byte elements: 256204778801521550 is (2^64 -
+            // 1) / 72.
+            if (256204778801521550uL < _Count)
+            {
+                ThrowAllocationFailure();
+                return (std.im*)null;
+            }
+            memory = @new(72uL * _Count);
+            if (memory == null)
+            {
+                ThrowAllocationFailure();
+                return (std.im*)null;
+            }
+        }
+        return (std.im*)memory;
+    }
+
+    /// <summary>
+    /// Copies the whole of _Right: the offset is 0 and the length ulong.MaxValue means "to the
+    /// end". Self-assignment does nothing.
+    /// </summary>
+    internal unsafe static std.y* AssignIfDifferent(std.y* e, std.y* _Right)
+    {
+        if (e != _Right)
+        {
+            AssignStdStringRange(e, _Right, 0uL, ulong.MaxValue);
+        }
+        return e;
+    }
+
+    internal unsafe static std.jb* CopyPointerValueIz(std.FormatSpec* e, std.jb* result)
+    {
+        *(long*)result = *(long*)e;
+        return result;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsSameValueIy(std.iy* e, std.iy* _Right)
+    {
+        if (*(long*)e != *(long*)_Right)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    internal unsafe static std.jf* ConstructJf(std.jf* e, std.jc* _Pnode, std.ji* _Plist)
+    {
+        *(long*)e = (long)_Pnode;
+        return e;
+    }
+
+    internal unsafe static void DisposeJh(std.jh* e, std.jc** _Ptr)
+    {
+    }
+
+    internal unsafe static std.jc* AllocateJc(ulong _Count, std.jc* unused)
+    {
+        void* memory = (void*)0;
+        if (_Count != 0uL)
+        {
+            // This is the same overflow guard for 96-byte elements: 192153584101141162 is (2^64 -
+            // 1) / 96.
+            if (192153584101141162uL < _Count)
+            {
+                ThrowAllocationFailure();
+                return (std.jc*)null;
+            }
+            memory = @new(96uL * _Count);
+            if (memory == null)
+            {
+                ThrowAllocationFailure();
+                return (std.jc*)null;
+            }
+        }
+        return (std.jc*)memory;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsBindingIis7ServerManager(IIS7ServerManager* e, Binding binding)
+    {
+        return false;
+    }
+
+    internal static string getExceptionMessage(Exception e)
+    {
+        string text = e.Message;
+        Exception innerException = e.InnerException;
+        if (innerException != null)
+        {
+            do
+            {
+                text = $"{text}\r\n{innerException.Message}";
+                innerException = innerException.InnerException;
+            }
+            while (innerException != null);
+        }
+        // The messages of every inner exception are joined with CRLF, outermost first. Source,
+        // type and stack trace are those of the outer exception only.
+        return $"{text}\nIn {e.Source} module \nException type: {e.GetType()}\n{e.StackTrace}\n";
+    }
+
+    /// <summary>
+    /// A null or empty site name gives an empty location. A path made up only of separators gives
+    /// just the site name, so "Default Web Site" and "/" give "Default Web Site", while "a/b/"
+    /// gives "Default Web Site/a/b". path must not be null.
+    /// </summary>
+    internal static string makeLocation(string siteName, string path)
+    {
+        if (string.IsNullOrEmpty(siteName))
+        {
+            return "";
+        }
+        string text = path.Trim(pathSeparatorChars());
+        if (string.IsNullOrEmpty(text))
+        {
+            return siteName;
+        }
+        return $"{siteName}/{text}";
+    }
+
+    internal static string trimDirectoryPath(string path)
+    {
+        return path.Trim(pathSeparatorChars());
+    }
+
+    /// <summary>
+    /// Both parts are trimmed of slashes and backslashes before joining, so "/app/" and "\\dir"
+    /// give "app/dir". Two empty parts give an empty string.
+    /// </summary>
+    internal static string getChildVirtualDirectoryPath(string parentPath, string relativePath)
+    {
+        string text = relativePath.Trim(pathSeparatorChars());
+        string text2 = parentPath.Trim(pathSeparatorChars());
+        return $"{text2}/{text}".Trim(pathSeparatorChars());
+    }
+
+    /// <summary>
+    /// Returns the part of fullPath under parentPath as "/x/y", or null when fullPath is not under
+    /// it. A trailing '/' is added before comparing, so "/app" does not match "/application". The
+    /// comparison ignores case. Equal paths give "/".
+    /// </summary>
+    internal static string getRelativeVirtualDirectoryPath(string parentPath, string fullPath)
+    {
+        parentPath = normalizeVirtualPath(parentPath);
+        string text = ((parentPath != "/") ? (parentPath + "/") : parentPath);
+        fullPath = normalizeVirtualPath(fullPath);
+        string text2 = ((fullPath != "/") ? (fullPath + "/") : fullPath);
+        if (!text2.StartsWith(text, ignoreCase: true, null))
+        {
+            return null;
+        }
+        return normalizeVirtualPath(text2.Substring(text.Length));
+    }
+
+    /// <summary>
+    /// Works like the virtual variant but on backslash paths, and returns a relative path without a
+    /// leading separator. Equal paths give an empty string. Paths outside the parent give null.
+    /// </summary>
+    internal static string getRelativePhysicalDirectoryPath(string parentPath, string fullPath)
+    {
+        parentPath = normalizePhysicalPath(parentPath) + "\\";
+        fullPath = normalizePhysicalPath(fullPath) + "\\";
+        if (!fullPath.StartsWith(parentPath, ignoreCase: true, null))
+        {
+            return null;
+        }
+        return normalizePhysicalPath(fullPath.Substring(parentPath.Length));
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool isVirtualPathRelative(string parentPath, string fullPath)
+    {
+        return getRelativeVirtualDirectoryPath(parentPath, fullPath) != null;
+    }
+
+    /// <summary>
+    /// Always returns a path that starts with '/' and uses forward slashes, with no trailing
+    /// separator. An empty or all-separator input gives "/".
+    /// </summary>
+    internal static string normalizeVirtualPath(string path)
+    {
+        string text = path.Trim(pathSeparatorChars());
+        return $"/{text.Replace("\\", "/")}";
+    }
+
+    internal static string normalizePhysicalPath(string path)
+    {
+        return path.Trim(pathSeparatorChars()).Replace("/", "\\");
+    }
+
+    /// <summary>
+    /// A new array is returned on every call, so callers can't change a shared instance.
+    /// </summary>
+    internal static char[] pathSeparatorChars()
+    {
+        return new char[2] { '/', '\\' };
+    }
+
+    /// <summary>
+    /// Returns the last segment after trimming separators. Backslashes are not treated as segment
+    /// separators here.
+    /// </summary>
+    internal static string getVirtualDirectoryNameFromPath(string path)
+    {
+        string text = path.Trim(pathSeparatorChars());
+        int num = text.LastIndexOf('/');
+        if (num >= 0)
+        {
+            return text.Substring(num + 1);
+        }
+        return text;
+    }
+
+    /// <summary>
+    /// Returns null for null or root input. A single segment such as "/app" has parent "/".
+    /// </summary>
+    internal static string getVirtualDirectoryParentPath(string path)
+    {
+        if (path == null)
+        {
+            return null;
+        }
+        string text = path.Trim(pathSeparatorChars());
+        if (text.Length == 0)
+        {
+            return null;
+        }
+        int num = text.LastIndexOf('/');
+        string path2;
+        // num > 0 rather than >= 0 is enough, because leading separators were trimmed, so '/'
+        // can't sit at index 0.
+        if (num > 0)
+        {
+            path2 = text.Substring(0, num);
+        }
+        else
+        {
+            path2 = string.Empty;
+        }
+        return normalizeVirtualPath(path2);
+    }
+
+    internal static void copyElementAttributes(ConfigurationElement source, ConfigurationElement destination)
+    {
+        copyAttributes(source.Attributes, destination);
+    }
+
+    /// <summary>
+    /// Copies only attributes that were explicitly set on the source. This keeps the destination
+    /// from pinning values that should keep following the schema defaults.
+    /// </summary>
+    internal static void copyAttributes(ConfigurationAttributeCollection attributes, ConfigurationElement destination)
+    {
+        foreach (ConfigurationAttribute attribute in attributes)
+        {
+            if (!attribute.IsInheritedFromDefaultValue)
+            {
+                destination.SetAttributeValue(attribute.Name, attribute.Value);
+            }
+        }
+    }
+
+    internal static List<VirtualDirectory> getVirtualDirectoriesInApplication(Application app, string relativeParentPath)
+    {
+        List<VirtualDirectory> list = new List<VirtualDirectory>();
+        foreach (VirtualDirectory virtualDirectory in app.VirtualDirectories)
+        {
+            if (isVirtualPathRelative(relativeParentPath, virtualDirectory.Path))
+            {
+                list.Add(virtualDirectory);
+            }
+        }
+        return list;
+    }
+
+    internal static List<Application> getApplicationsInSite(Site site, string relativeParentPath)
+    {
+        List<Application> list = new List<Application>();
+        foreach (Application application in site.Applications)
+        {
+            if (isVirtualPathRelative(relativeParentPath, application.Path))
+            {
+                list.Add(application);
+            }
+        }
+        return list;
+    }
+
+    internal static List<StringPair> getAllVirtualDirectoryPaths(Site site)
+    {
+        List<StringPair> list = new List<StringPair>();
+        foreach (Application application in site.Applications)
+        {
+            foreach (VirtualDirectory virtualDirectory in application.VirtualDirectories)
+            {
+                // Each entry pairs the site-relative virtual path, normalized to start with '/',
+                // with the physical path as stored.
+                list.Add(new StringPair(normalizeVirtualPath(getChildVirtualDirectoryPath(application.Path, virtualDirectory.Path)), virtualDirectory.PhysicalPath));
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Reads the switch once per process and caches it, including the case where the key is
+    /// missing, which leaves the cached value false. Changes to the registry after the first read
+    /// are not seen.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool isValidateAppHostConfig()
+    {
+        if (!validateAppHostConfigRead)
+        {
+            // The 32-bit registry view is opened explicitly, so a 64-bit process reads the same
+            // key as a 32-bit one.
+            using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            {
+                using (RegistryKey configKey = baseKey.OpenSubKey("SOFTWARE\\Zalnotor\\PSA Config\\Config"))
+                {
+                    if (configKey != null)
+                    {
+                        object value = configKey.GetValue("validateAppHostConfig");
+                        // Only a value greater than zero turns validation on. A missing value
+                        // counts as off.
+                        validateAppHostConfig = value != null && (int)value > 0;
+                    }
+                    validateAppHostConfigRead = true;
+                }
+            }
+        }
+        return validateAppHostConfig;
+    }
+
+    internal unsafe static void ReleaseMsclrDetails(msclr.interop.details.MarshalState* e)
+    {
+        DeleteArray((void*)*(long*)e);
+    }
+
+    internal unsafe static void ReleaseIis7VirtualDirs(IIS7VirtualDirs.Enum* e)
+    {
+        DestroyVirtualDirsEnum((IISVirtualDirs.Enum*)e);
+    }
+
+    internal unsafe static std.TimeSpanValue* CopyPointerValueKa(std.jz* e, std.TimeSpanValue* result)
+    {
+        *(long*)result = *(long*)e;
+        return result;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsBindingIis7WebSite(IIS7WebSite* e, Binding binding)
+    {
+        return false;
+    }
+
+    internal unsafe static void SetBindingSniFlag(IIS7WebSite* e, Binding binding, [MarshalAs(UnmanagedType.U1)] bool sni)
+    {
+    }
+
+    internal unsafe static void UpdateWebSiteHosts(IIS7WebSite* e)
+    {
+    }
+
+    internal unsafe static void UpdateWebSiteHosts(IIS7WebSite* e, std.fp* hosts)
+    {
+    }
+
+    internal unsafe static void SetWebSiteIpHost(IIS7WebSite* e, std.y* ip, std.y* host)
+    {
+    }
+
+    internal unsafe static void ReleaseAb(std.NativeLongBlock24E* e)
+    {
+        DestroyNativeLongBlock24E(e);
+    }
+
+    internal unsafe static void FreeKh(std.PathCache* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    internal unsafe static void DisposeKk(std.StreamCursor* e, std.ParseState* _Pnode)
+    {
+        delete((void*)_Pnode);
+    }
+
+    internal unsafe static void ReleaseIis8ApplicationPools(IIS8ApplicationPools.Enum* e)
+    {
+        DestroyApplicationPoolsEnum((IISApplicationPools.Enum*)e);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsSslBinding(IIS8ServerManager* e, Binding binding)
+    {
+        // Bit 1 of SslFlags marks the binding as using SNI.
+        return ((int)binding.SslFlags & 1) != 0;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal unsafe static bool IsSslBindingIis8(IIS8WebSite* e, Binding binding)
+    {
+        return ((int)binding.SslFlags & 1) != 0;
+    }
+
+    internal unsafe static std.kq* ConstructKq(std.kq* e, std.ko* _Pnode, std.kp* _Plist)
+    {
+        *(long*)e = (long)_Pnode;
+        return e;
+    }
+
+    /// <summary>
+    /// Copies identity, timeouts, CPU, pipeline and recycling settings from src to dst. The
+    /// password is copied together with UserName and IdentityType.
+    /// </summary>
+    internal unsafe static void CopyApplicationPoolProcessModel(IISApplicationPools* e, ApplicationPool src, ApplicationPool dst)
+    {
+        dst.ProcessModel.IdentityType = src.ProcessModel.IdentityType;
+        TimeSpan idleTimeout = src.ProcessModel.IdleTimeout;
+        dst.ProcessModel.IdleTimeout = idleTimeout;
+        dst.ProcessModel.MaxProcesses = src.ProcessModel.MaxProcesses;
+        dst.ProcessModel.Password = src.ProcessModel.Password;
+        dst.ProcessModel.PingingEnabled = src.ProcessModel.PingingEnabled;
+        TimeSpan pingInterval = src.ProcessModel.PingInterval;
+        dst.ProcessModel.PingInterval = pingInterval;
+        TimeSpan pingResponseTime = src.ProcessModel.PingResponseTime;
+        dst.ProcessModel.PingResponseTime = pingResponseTime;
+        TimeSpan shutdownTimeLimit = src.ProcessModel.ShutdownTimeLimit;
+        dst.ProcessModel.ShutdownTimeLimit = shutdownTimeLimit;
+        TimeSpan startupTimeLimit = src.ProcessModel.StartupTimeLimit;
+        dst.ProcessModel.StartupTimeLimit = startupTimeLimit;
+        dst.ProcessModel.UserName = src.ProcessModel.UserName;
+        dst.Cpu.Action = src.Cpu.Action;
+        dst.Cpu.Limit = src.Cpu.Limit;
+        TimeSpan resetInterval = src.Cpu.ResetInterval;
+        dst.Cpu.ResetInterval = resetInterval;
+        dst.Cpu.SmpAffinitized = src.Cpu.SmpAffinitized;
+        dst.Cpu.SmpProcessorAffinityMask = src.Cpu.SmpProcessorAffinityMask;
+        dst.Cpu.SmpProcessorAffinityMask2 = src.Cpu.SmpProcessorAffinityMask2;
+        dst.ManagedPipelineMode = src.ManagedPipelineMode;
+        dst.ManagedRuntimeVersion = src.ManagedRuntimeVersion;
+        dst.Enable32BitAppOnWin64 = src.Enable32BitAppOnWin64;
+        TimeSpan time = src.Recycling.PeriodicRestart.Time;
+        dst.Recycling.PeriodicRestart.Time = time;
+        dst.Recycling.PeriodicRestart.Requests = src.Recycling.PeriodicRestart.Requests;
+        dst.Recycling.PeriodicRestart.Memory = src.Recycling.PeriodicRestart.Memory;
+        dst.Recycling.PeriodicRestart.PrivateMemory = src.Recycling.PeriodicRestart.PrivateMemory;
+    }
+
+    [DebuggerStepThrough]
+    [SecuritySafeCritical]
+    internal unsafe static CacheBlock* AllocateGcHandleKs(CacheBlock* e)
+    {
+        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
+        *(long*)e = (long)intPtr.ToPointer();
+        return e;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal unsafe static void FreeGcHandleKs(CacheBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Free();
+        *(long*)e = 0L;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal unsafe static CacheBlock* SetStringPairEnumeratorHandle(CacheBlock* e, IEnumerator<StringPair> s)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Target = s;
+        return e;
+    }
+
+    [SecuritySafeCritical]
+    internal unsafe static IEnumerator<StringPair> GetHandleStringPairEnumerator(CacheBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        return (IEnumerator<StringPair>)gCHandle.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecuritySafeCritical]
+    internal unsafe static SecurityBlock* AllocateGcHandleKt(SecurityBlock* e)
+    {
+        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
+        *(long*)e = (long)intPtr.ToPointer();
+        return e;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static void FreeGcHandleKt(SecurityBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Free();
+        *(long*)e = 0L;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static SecurityBlock* SetStringPairHandle(SecurityBlock* e, StringPair s)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Target = s;
+        return e;
+    }
+
+    [SecuritySafeCritical]
+    internal unsafe static StringPair GetHandleStringPair(SecurityBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        return (StringPair)gCHandle.Target;
+    }
+
+    internal unsafe static IISManagerFactory* ReturnManagerFactory(IISManagerFactory* e, IISManagerFactory* other)
+    {
+        return e;
+    }
+
+    internal unsafe static void ReleaseBk(std.bk* e)
+    {
+        TidyStdString((std.y*)e, true, 0uL);
+    }
+
+    internal unsafe static void FreeAp(std.ap* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    internal unsafe static void FreeJd(std.jd* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    internal unsafe static std.DateCache* CopyPointerValueKx(std.kx* e, std.DateCache* result)
+    {
+        *(long*)result = *(long*)e;
+        return result;
+    }
+
+    internal unsafe static std.bl* ConstructBl(std.bl* e, std.bg* _Pnode, std.bi* _Plist)
+    {
+        *(long*)e = (long)_Pnode;
+        return e;
+    }
+
+    internal unsafe static std.bg* AllocateBg(ulong _Count, std.bg* unused)
+    {
+        void* memory = (void*)0;
+        if (_Count != 0uL)
+        {
+            // This is the same overflow guard for 72-byte elements as AllocateIm uses.
+            if (256204778801521550uL < _Count)
+            {
+                ThrowAllocationFailure();
+                return (std.bg*)null;
+            }
+            memory = @new(72uL * _Count);
+            if (memory == null)
+            {
+                ThrowAllocationFailure();
+                return (std.bg*)null;
+            }
+        }
+        return (std.bg*)memory;
+    }
+
+    [SecuritySafeCritical]
+    internal unsafe static string GetHandleStringAn(ConfigBlock* e)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)e);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        return (string)gCHandle.Target;
+    }
+
+    /// <summary>
+    /// True only when path lies under parentPath and exactly one segment deeper. The parent itself
+    /// gives false, and so do paths two or more levels down.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool isPathOneLevelDeeper(string parentPath, string path)
+    {
+        string relativeVirtualDirectoryPath = getRelativeVirtualDirectoryPath(parentPath, path);
+        if (relativeVirtualDirectoryPath == null)
+        {
+            return false;
+        }
+        string text = trimDirectoryPath(relativeVirtualDirectoryPath);
+        if (string.IsNullOrEmpty(text))
+        {
+            return false;
+        }
+        if (text.Contains("/"))
+        {
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// An empty host, null or "*" gives an empty string. Names containing "(default)" are kept as
+    /// they are. All other names are converted to their ASCII (IDNA) form.
+    /// </summary>
+    internal static string NormalizeHostName(string host)
+    {
+        string result = "";
+        if (!string.IsNullOrEmpty(host) && !(host == "*"))
+        {
+            result = (host.Contains("(default)") ? host : psa.idna.Idn.ToAscii(host));
+        }
+        return result;
+    }
+
+    internal unsafe static void FreeLy(std.ly* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    internal unsafe static std.ko* AllocateKo(ulong _Count, std.ko* unused)
+    {
+        void* memory = (void*)0;
+        if (_Count != 0uL)
+        {
+            // This is the same overflow guard for 64-byte elements: 288230376151711743 is (2^64 -
+            // 1) / 64.
+            if (288230376151711743uL < _Count)
+            {
+                ThrowAllocationFailure();
+                return (std.ko*)null;
+            }
+            memory = @new(64uL * _Count);
+            if (memory == null)
+            {
+                ThrowAllocationFailure();
+                return (std.ko*)null;
+            }
+        }
+        return (std.ko*)memory;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsNativeDllMainReasonUnset()
+    {
+        if (__native_dllmain_reason == uint.MaxValue)
+        {
+            return true;
+        }
+        return __native_dllmain_reason != 1 && __native_dllmain_reason != 0;
+    }
+
+    internal static void ThrowNestedLoadException(Exception innerException, Exception nestedException)
+    {
+        throw new Globalization.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+    }
+
+    internal static void ThrowModuleLoadException(string errorMessage)
+    {
+        throw new Globalization.ModuleLoadException(errorMessage);
+    }
+
+    internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
+    {
+        throw new Globalization.ModuleLoadException(errorMessage, innerException);
+    }
+
+    internal static void RegisterUnloadHandler(EventHandler handler)
+    {
+        Globalization.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+    }
+
+    [SecuritySafeCritical]
+    internal unsafe static int KeepAliveCookie(void* cookie)
+    {
+        // Keeps a boxed value alive through this point. The cookie itself is not read.
+        GC.KeepAlive((object)int.MaxValue);
+        return 0;
+    }
+
+    [SecuritySafeCritical]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool ShouldRunNativeExit()
+    {
+        // Native exit runs when shutdown is pending and the app domain is uninitialized. Otherwise
+        // it runs only in the default domain, when native code was not entered and startup is
+        // still uninitialized.
+        if (!IsNativeShutdownPending() || appDomainInitialized)
+        {
+            if (IsDefaultAppDomain())
+            {
+                if (!nativeEntered)
+                {
+                    return __native_startup_state == __enative_startup_state.__uninitialized;
+                }
+                return false;
+            }
+            return false;
+        }
+        return true;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsUnloadPending()
+    {
+        return unloadPending;
+    }
+
+    internal static void ResetUnloadHandlersRegistered()
+    {
+        unloadHandlersRegistered = 0;
+    }
+
+    internal static void ResetShutdownStarted()
+    {
+        shutdownStarted = 0;
+    }
+
+    internal static void ResetInitialized()
+    {
+        isInitialized = false;
+    }
+
+    internal static void ResetDomainProgress()
+    {
+        domainProgress = Globalization.Progress.State.Uninitialized;
+    }
+
+    internal static void ResetExitProgress()
+    {
+        exitProgress = Globalization.Progress.State.Uninitialized;
+    }
+
+    internal static void ResetStartupProgress()
+    {
+        startupProgress = Globalization.Progress.State.Uninitialized;
+    }
+
+    internal static void ResetProcessProgress()
+    {
+        processProgress = Globalization.Progress.State.Uninitialized;
+    }
+
+    [SecurityCritical]
+    internal unsafe static void FailInitializeDefaultAppDomain(Globalization.LanguageSupport* reason)
+    {
+        SetHandleString((ConfigBlock*)reason, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        FinishNativeStartup();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal unsafe static void RegisterUnloadEvents(Globalization.LanguageSupport* reason)
+    {
+        SetHandleString((ConfigBlock*)reason, "The C++ module failed to load during registration for the unload events.\n");
+        RegisterUnloadHandler(OnDomainUnload);
+    }
+
+    [SecurityCritical]
+    internal static void RunAppExitCallback()
+    {
+        _app_exit_callback();
+    }
+
+    [SecurityCritical]
+    internal unsafe static int RunExitCallbackAndCleanup(void* cookie)
+    {
+        // The per-domain exit callbacks run first, then process-level CRT teardown, but only if
+        // this module initialized the process.
+        _exit_callback();
+        appDomainInitialized = false;
+        if (processInitialized)
+        {
+            _cexit();
+            __native_startup_state = __enative_startup_state.__uninitialized;
+            processInitialized = false;
+        }
+        nativeEntered = false;
+        return 0;
+    }
+
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [SecurityCritical]
+    [PrePrepareMethod]
+    internal static void OnDomainUnload(object source, EventArgs arguments)
+    {
+        // Runs teardown only when unload handlers were registered and only on the first call. The
+        // Exchange makes concurrent or repeated unload events do nothing after the first.
+        if (unloadHandlersRegistered != 0 && Interlocked.Exchange(ref shutdownStarted, 1) == 0)
+        {
+            // The reference count is decremented before the exit callbacks run. Native state is
+            // torn down only by the caller that drops the last reference.
+            bool lastReference = Interlocked.Decrement(ref moduleRefCount) == 0;
+            RunAppExitCallback();
+            if (lastReference)
+            {
+                UninitializeNative();
+            }
+        }
+    }
+
+    [DebuggerStepThrough]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [SecurityCritical]
+    internal unsafe static void ReleaseLoaderLockOnFailure(Globalization.LanguageSupport* reason, Exception innerException)
+    {
+        // A failure during cleanup is wrapped together with the original load failure, so neither
+        // exception is lost.
+        try
+        {
+            bool lastReference = Interlocked.Decrement(ref moduleRefCount) == 0;
+            RunAppExitCallback();
+            if (lastReference)
+            {
+                UninitializeNative();
+            }
+        }
+        catch (Exception ex)
+        {
+            ThrowNestedLoadException(innerException, ex);
+        }
+        catch
+        {
+            ThrowNestedLoadException(innerException, null);
+        }
+    }
+
+    [SecurityCritical]
+    internal unsafe static Globalization.LanguageSupport* AllocateLanguageSupport(Globalization.LanguageSupport* reason)
+    {
+        AllocateGcHandle((ConfigBlock*)reason);
+        return reason;
+    }
+
+    [SecurityCritical]
+    internal unsafe static void FreeLanguageSupport(Globalization.LanguageSupport* reason)
+    {
+        FreeGcHandle((ConfigBlock*)reason);
+    }
+
+    [DebuggerStepThrough]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [SecurityCritical]
+    internal unsafe static void LoadNativeModule(Globalization.LanguageSupport* reason)
+    {
+        bool flag = false;
+        RuntimeHelpers.PrepareConstrainedRegions();
+        try
+        {
+            SetHandleString((ConfigBlock*)reason, "The C++ module failed to load.\n");
+            // The increment runs in a finally block, so a thread abort can't separate it from
+            // setting flag. Cleanup then decrements only a count that was actually taken.
+            RuntimeHelpers.PrepareConstrainedRegions();
+            try
+            {
+            }
+            finally
+            {
+                Interlocked.Increment(ref moduleRefCount);
+                flag = true;
+            }
+            InitializeModule(reason);
+        }
+        catch (Exception ex)
+        {
+            if (flag)
+            {
+                ReleaseLoaderLockOnFailure(reason, ex);
+            }
+            // The message reported is whatever stage string was last stored in the handle, which
+            // names the step that failed.
+            ThrowModuleLoadException(GetHandleString((ConfigBlock*)reason), ex);
+        }
+        catch
+        {
+            if (flag)
+            {
+                ReleaseLoaderLockOnFailure(reason, null);
+            }
+            ThrowModuleLoadException(GetHandleString((ConfigBlock*)reason), null);
+        }
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static ValueType GetThreadDataValue()
+    {
+        if (threadDataHandle != null)
+        {
+            IntPtr intPtr = new IntPtr(threadDataHandle);
+            return (ValueType)GCHandle.FromIntPtr(intPtr);
+        }
+        return null;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static void SetThreadDataValue(object value)
+    {
+        threadDataHandle = (void*)0;
+        SetThreadDataObject(value);
+    }
+
+    [SecuritySafeCritical]
+    [DebuggerStepThrough]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool HasThreadData()
+    {
+        return GetThreadDataObject() != null;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static void IncrementNativeInitCount()
+    {
+        // The first increment on a thread creates the per-thread lock object and resets the count.
+        // Each increment must be matched by DecrementNativeInitCount, which drops the object when
+        // the count reaches zero.
+        if (!HasThreadData())
+        {
+            SetThreadDataValue(new object());
+            nativeInitCount = 0;
+        }
+        nativeInitCount++;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void DecrementNativeInitCount()
+    {
+        nativeInitCount--;
+        if (nativeInitCount == 0)
+        {
+            ClearThreadDataObject();
+        }
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void EnterNativeLock()
+    {
+        Monitor.Enter(GetThreadDataObject());
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void ExitNativeLock()
+    {
+        Monitor.Exit(GetThreadDataObject());
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool TryEnterNativeLock()
+    {
+        bool result = false;
+        if (HasThreadData())
+        {
+            EnterNativeLock();
+            result = true;
+        }
+        return result;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool TryExitNativeLock()
+    {
+        bool result = false;
+        if (HasThreadData())
+        {
+            ExitNativeLock();
+            result = true;
+        }
+        return result;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IncrementAndCheckThreadData()
+    {
+        IncrementNativeInitCount();
+        return HasThreadData();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void DecrementThreadData()
+    {
+        DecrementNativeInitCount();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal unsafe static int _initatexit_m()
+    {
+        bool flag = IncrementAndCheckThreadData();
+        int result = 0;
+        if (flag)
+        {
+            // 256 bytes hold 32 function pointers of 8 bytes each, which matches exitListSize =
+            // 32. The begin pointer is stored encoded, and begin equal to end means the list is
+            // empty.
+            IntPtr intPtr = Marshal.AllocHGlobal(256);
+            exitListBegin = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            exitListEnd = exitListBegin;
+            exitListSize = 32uL;
+            result = 1;
+        }
+        return result;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal unsafe static int _initatexit_app_domain()
+    {
+        if (IncrementAndCheckThreadData())
+        {
+            // This is the same 32-entry, 256-byte table as above, set up for the app-domain exit
+            // list.
+            IntPtr intPtr = Marshal.AllocHGlobal(256);
+            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            __onexitend_app_domain = __onexitbegin_app_domain;
+            __exit_list_size_app_domain = 32uL;
+        }
+        // Unlike _initatexit_m, this reports success even when the thread data check fails and no
+        // table was allocated.
+        return 1;
+    }
+
+    [DebuggerStepThrough]
+    internal static ModuleHandle GetThisModuleHandle()
+    {
+        return typeof(Globalization.ThisModule).Module.ModuleHandle;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal unsafe static delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
+    {
+        // The pointer is treated as a metadata token of this module and resolved to the method's
+        // native entry point.
+        return (delegate*<void*>)GetThisModuleHandle().ResolveMethodHandle((int)(nint)methodToken).GetFunctionPointer()
+            .ToPointer();
+    }
+}
