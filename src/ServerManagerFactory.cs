@@ -918,6 +918,27 @@ using System.Xml;
                     m_objectMap = new Dictionary<string, ConfigurationElement>();
                 }
             }
+
+            /// <summary>
+            /// Each call gives a new reference to the shared manager and cache; Dispose releases it.
+            /// </summary>
+            public static ServerManagerFactory createInstance()
+            {
+                return new ServerManagerFactory();
+            }
+
+            /// <summary>
+            /// The last reference released invalidates the shared manager.
+            /// </summary>
+            private void releaseInstance()
+            {
+                --m_refCount;
+                Module1.logmsg("ServerManagerFactory::releaseInstance() called, current count: " + m_refCount);
+                if (m_refCount == 0)
+                {
+                    this.invalidate();
+                }
+            }
             
 
             /// <summary>
