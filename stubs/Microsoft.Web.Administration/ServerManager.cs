@@ -106,7 +106,7 @@ namespace Microsoft.Web.Administration
 
     public sealed class SiteCollection : ConfigurationElementCollectionBase<Site>
     {
-        public Site this[string name]
+        public new Site this[string name]
         {
             get { return Find("name", name); }
         }
@@ -132,7 +132,7 @@ namespace Microsoft.Web.Administration
 
     public sealed class ApplicationCollection : ConfigurationElementCollectionBase<Application>
     {
-        public Application this[string path]
+        public new Application this[string path]
         {
             get { return Find("path", path); }
         }
@@ -153,7 +153,7 @@ namespace Microsoft.Web.Administration
 
     public sealed class VirtualDirectoryCollection : ConfigurationElementCollectionBase<VirtualDirectory>
     {
-        public VirtualDirectory this[string path]
+        public new VirtualDirectory this[string path]
         {
             get { return Find("path", path); }
         }
@@ -194,7 +194,7 @@ namespace Microsoft.Web.Administration
 
     public sealed class ApplicationPoolCollection : ConfigurationElementCollectionBase<ApplicationPool>
     {
-        public ApplicationPool this[string name]
+        public new ApplicationPool this[string name]
         {
             get { return Find("name", name); }
         }

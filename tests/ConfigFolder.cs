@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// A test's own working folder holding inetsrv/config/applicationHost.config (tests/data's, unless a
+/// test gives its own) and the folders its physical paths name; the factory finds the file there,
+/// since Environment.SystemDirectory is "" under Mono.
+/// </summary>
+sealed class ConfigFolder : IDisposable
+{
+    readonly string previous = Environment.CurrentDirectory;
+    public readonly string Root = Path.Combine(Path.GetTempPath(), "iis-provider-" + Guid.NewGuid().ToString("N"));
+
+    public ConfigFolder(string applicationHost = null)
+    {
+        Directory.CreateDirectory(Path.Combine(Root, "inetsrv", "config"));
+        foreach (string folder in new[] { "www/app/deep", "docs", "images", "sub", "other" })
+        {
+            Directory.CreateDirectory(Path.Combine(Root, folder));
+        }
+        File.WriteAllText(AppHostPath, applicationHost ?? File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "applicationHost.config")));
+        Environment.CurrentDirectory = Root;
+    }
+
+    public string AppHostPath
+    {
+        get { return Path.Combine(Root, "inetsrv", "config", "applicationHost.config"); }
+    }
+
+    public string AppHost
+    {
+        get { return File.ReadAllText(AppHostPath); }
+    }
+
+    public void Dispose()
+    {
+        Environment.CurrentDirectory = previous;
+        Directory.Delete(Root, true);
+    }
+}
