@@ -26,7 +26,7 @@ internal sealed class FtpSslElement : ConfigurationElement
       }
       set
       {
-         this.SetAttributeValue("datachannelPolicy", value);
+         this.SetAttributeValue("dataChannelPolicy", value);
       }
    }
 

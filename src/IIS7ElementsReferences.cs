@@ -1298,13 +1298,11 @@ sealed class RewriteRuleActionElement : ConfigurationElement
     {
         get
         {
-            // Reads the same "type" attribute as Type, cast to the redirect enum. The cast only
-            // succeeds if the stored value has the matching underlying type.
-            return (RewriteRuleActionRedirectType)GetAttributeValue("type");
+            return (RewriteRuleActionRedirectType)GetAttributeValue("redirectType");
         }
         set
         {
-            SetAttributeValue("type", (object)value);
+            SetAttributeValue("redirectType", (object)value);
         }
     }
     public uint StatusCode

@@ -32,6 +32,29 @@ sealed class ConfigFolder : IDisposable
         get { return File.ReadAllText(AppHostPath); }
     }
 
+    /// <summary>
+    /// Runs the change on a new factory, commits it and releases the factory.
+    /// </summary>
+    public void Change(Action<ServerManagerFactory> change)
+    {
+        using (ServerManagerFactory factory = ServerManagerFactory.createInstance())
+        {
+            change(factory);
+            factory.commit();
+        }
+    }
+
+    /// <summary>
+    /// Reads back through a new factory.
+    /// </summary>
+    public void Check(Action<ServerManagerFactory> check)
+    {
+        using (ServerManagerFactory factory = ServerManagerFactory.createInstance())
+        {
+            check(factory);
+        }
+    }
+
     public void Dispose()
     {
         Environment.CurrentDirectory = previous;
