@@ -111,7 +111,7 @@ namespace Microsoft.Web.Administration
 
         /// <summary>
         /// Writes the file back when something changed; a file that cannot be opened for writing
-        /// gives FileLoadException.
+        /// (held by another writer) gives FileLoadException, which the factory retries.
         /// </summary>
         internal void Save()
         {
@@ -126,7 +126,7 @@ namespace Microsoft.Web.Administration
                     Document.Save(stream);
                 }
             }
-            catch (IOException ex)
+            catch (IOException ex) when (!(ex is DirectoryNotFoundException))
             {
                 throw new FileLoadException("Cannot write configuration file", FilePath, ex);
             }

@@ -39,7 +39,7 @@ namespace Microsoft.Web.Administration
             {
                 foreach (VirtualDirectory directory in application.VirtualDirectories)
                 {
-                    string full = ("/" + application.Path.Trim('/') + "/" + directory.Path.Trim('/')).TrimEnd('/');
+                    string full = ("/" + (application.Path.Trim('/') + "/" + directory.Path.Trim('/')).Trim('/')).TrimEnd('/');
                     bool under = full == "" || string.Equals(path, full, StringComparison.OrdinalIgnoreCase) || path.StartsWith(full + "/", StringComparison.OrdinalIgnoreCase);
                     if (under && (bestPath == null || full.Length > bestPath.Length))
                     {
