@@ -212,7 +212,6 @@ namespace Microsoft.Web.Administration
         public object Value
         {
             get { return owner.GetAttributeValue(Name); }
-            set { owner.SetAttributeValue(Name, value); }
         }
 
         /// <summary>
@@ -290,15 +289,18 @@ namespace Microsoft.Web.Administration
             return (T)Activator.CreateInstance(typeof(T), true);
         }
 
+        /// <summary>
+        /// A new item, not yet in the collection: Add or AddAt puts it there.
+        /// </summary>
         public T CreateElement()
         {
-            return CreateElement(ItemTag);
+            return Wrap(config.Document.CreateElement(ItemTag));
         }
 
-        public T CreateElement(string elementTagName)
+        T Wrap(XmlElement item)
         {
-            T element = CreateNewElement(elementTagName);
-            element.Bind(config, schemaPath + "/" + elementTagName, config.Document.CreateElement(elementTagName), null, elementTagName);
+            T element = CreateNewElement(item.Name);
+            element.Bind(config, schemaPath + "/" + item.Name, item, null, item.Name);
             return element;
         }
 
@@ -313,9 +315,7 @@ namespace Microsoft.Web.Administration
                 {
                     if (child is XmlElement && child.Name == itemTag)
                     {
-                        T item = CreateNewElement(itemTag);
-                        item.Bind(config, schemaPath + "/" + itemTag, (XmlElement)child, null, itemTag);
-                        items.Add(item);
+                        items.Add(Wrap((XmlElement)child));
                     }
                 }
             }
