@@ -26,7 +26,7 @@ public class ServerSectionTests
             {
                 HttpErrorSection errors = f.getGlobalHttpErrorSection();
                 Assert.True(errors.AllowAbsolutePathsWhenDelegated);
-                Assert.Equal(HttpErrorResponseMode.ResponseModeExecuteURL, errors.errors.Get(500, 0).responseMode);
+                Assert.Equal(HttpErrorResponseMode.ResponseModeExecuteURL, errors.errors.Get(500, -1).responseMode);
                 Assert.Equal(2, f.getGlobalIsapiFilterSection().IsapiFilters.Count);
                 Assert.Equal("application/json", f.getGlobalStaticContentSection().mimeMaps.getAsDictionary()[".json"].mimeType);
             });

@@ -29,7 +29,7 @@ public class WebConfigTests
             folder.Change(f =>
             {
                 HttpErrorSection errors = f.getHttpErrorSectionWebconfig("Site", "/app/", null);
-                Assert.Equal("403.htm", errors.errors.Get(403, 0).path);
+                Assert.Equal("403.htm", errors.errors.Get(403, -1).path);
                 Assert.False(errors.AllowAbsolutePathsWhenDelegated);
                 errors.errors.Add(404, -1, "404-app.htm");
                 RewriteRuleElement rule = f.getRewriteRuleSectionWebconfig("Site", "app", null).Rules["https"];
@@ -47,7 +47,7 @@ public class WebConfigTests
             Assert.Contains("500-599", File.ReadAllText(Path.Combine(folder.Root, "sub", "web.config")));
             folder.Check(f =>
             {
-                Assert.NotNull(f.getHttpErrorSectionWebconfig("Site", "/app", null).errors.Get(404, 0));
+                Assert.NotNull(f.getHttpErrorSectionWebconfig("Site", "/app", null).errors.Get(404, -1));
                 Assert.True(f.getRewriteRuleSectionWebconfig("Site", "/app", null).Rules["https"].Match.IgnoreCase);
                 Assert.Equal("x", f.getRewriteOutboundRuleSectionWebconfig("Site", "/app", null).Rules["out"].Match.Pattern);
                 Assert.True(f.getDirectoryBrowseSectionWebconfig("Site", "/docs", null).Enabled);
