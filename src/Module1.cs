@@ -201,7 +201,7 @@ internal partial class Module1
     internal static extern unsafe std.locale.id* ConstructLocaleId([In][Out][ComAliasName("std::locale::id *")] std.locale.id* p0, ulong p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("?_throw_bad_cast@std@@YAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("?_Xbad_alloc@std@@YAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void ThrowAllocationFailure();
 
