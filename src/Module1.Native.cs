@@ -90,7 +90,7 @@ internal partial class Module1
     [DllImport("InitializeModule", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void InitializeModule(Globalization.LanguageSupport* p0);
+    internal static extern unsafe void InitializeModule(CrtImplementationDetails.LanguageSupport* p0);
 
     [DllImport("UninitializeNative", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]

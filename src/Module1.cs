@@ -15,16 +15,16 @@ using System.Threading;
 internal partial class Module1
 {
     [FixedAddressValueType]
-    internal static Globalization.Progress.State domainProgress;
+    internal static CrtImplementationDetails.Progress.State domainProgress;
 
     [FixedAddressValueType]
     internal static bool isInitialized;
 
     [FixedAddressValueType]
-    internal static Globalization.Progress.State processProgress;
+    internal static CrtImplementationDetails.Progress.State processProgress;
 
     [FixedAddressValueType]
-    internal static Globalization.Progress.State exitProgress;
+    internal static CrtImplementationDetails.Progress.State exitProgress;
 
     [FixedAddressValueType]
     internal static int shutdownStarted;
@@ -33,7 +33,7 @@ internal partial class Module1
     internal static int unloadHandlersRegistered;
 
     [FixedAddressValueType]
-    internal static Globalization.Progress.State startupProgress;
+    internal static CrtImplementationDetails.Progress.State startupProgress;
 
     [FixedAddressValueType]
     internal static ulong __exit_list_size_app_domain;
@@ -2255,22 +2255,22 @@ internal partial class Module1
 
     internal static void ThrowNestedLoadException(Exception innerException, Exception nestedException)
     {
-        throw new Globalization.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage)
     {
-        throw new Globalization.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
     {
-        throw new Globalization.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterUnloadHandler(EventHandler handler)
     {
-        Globalization.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [SecuritySafeCritical]
@@ -2326,26 +2326,26 @@ internal partial class Module1
 
     internal static void ResetDomainProgress()
     {
-        domainProgress = Globalization.Progress.State.Uninitialized;
+        domainProgress = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetExitProgress()
     {
-        exitProgress = Globalization.Progress.State.Uninitialized;
+        exitProgress = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetStartupProgress()
     {
-        startupProgress = Globalization.Progress.State.Uninitialized;
+        startupProgress = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetProcessProgress()
     {
-        processProgress = Globalization.Progress.State.Uninitialized;
+        processProgress = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     [SecurityCritical]
-    internal unsafe static void FailInitializeDefaultAppDomain(Globalization.LanguageSupport* reason)
+    internal unsafe static void FailInitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* reason)
     {
         SetHandleString((ConfigBlock*)reason, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         FinishNativeStartup();
@@ -2353,7 +2353,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static void RegisterUnloadEvents(Globalization.LanguageSupport* reason)
+    internal unsafe static void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* reason)
     {
         SetHandleString((ConfigBlock*)reason, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUnloadHandler(OnDomainUnload);
@@ -2405,7 +2405,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
-    internal unsafe static void ReleaseLoaderLockOnFailure(Globalization.LanguageSupport* reason, Exception innerException)
+    internal unsafe static void ReleaseLoaderLockOnFailure(CrtImplementationDetails.LanguageSupport* reason, Exception innerException)
     {
         // A failure during cleanup is wrapped together with the original load failure, so neither
         // exception is lost.
@@ -2429,14 +2429,14 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal unsafe static Globalization.LanguageSupport* AllocateLanguageSupport(Globalization.LanguageSupport* reason)
+    internal unsafe static CrtImplementationDetails.LanguageSupport* AllocateLanguageSupport(CrtImplementationDetails.LanguageSupport* reason)
     {
         AllocateGcHandle((ConfigBlock*)reason);
         return reason;
     }
 
     [SecurityCritical]
-    internal unsafe static void FreeLanguageSupport(Globalization.LanguageSupport* reason)
+    internal unsafe static void FreeLanguageSupport(CrtImplementationDetails.LanguageSupport* reason)
     {
         FreeGcHandle((ConfigBlock*)reason);
     }
@@ -2444,7 +2444,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
-    internal unsafe static void LoadNativeModule(Globalization.LanguageSupport* reason)
+    internal unsafe static void LoadNativeModule(CrtImplementationDetails.LanguageSupport* reason)
     {
         bool flag = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -2637,7 +2637,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle()
     {
-        return typeof(Globalization.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]

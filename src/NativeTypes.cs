@@ -93,7 +93,7 @@ namespace msclr.interop.details
     internal struct MarshalState { internal long value; }
 }
 
-namespace Globalization
+namespace CrtImplementationDetails
 {
     internal class Progress
     {
