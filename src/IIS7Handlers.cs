@@ -6,10 +6,10 @@
 /// </summary>
 internal struct IIS7Handlers
 {
-    internal RequestBlock factory;
-    internal ConfigBlock location;
-    internal ConfigBlock installDir;
-    internal ConfigBlock second;
+    internal FactoryHandle factory;
+    internal StringHandle location;
+    internal StringHandle installDir;
+    internal StringHandle second;
 }
 
 /// <summary>
@@ -18,8 +18,8 @@ internal struct IIS7Handlers
 /// </summary>
 internal struct IIS7HttpErrors
 {
-    internal RequestBlock factory;
-    internal ConfigBlock location;
+    internal FactoryHandle factory;
+    internal StringHandle location;
 }
 
 internal struct IIS75HttpErrors

@@ -193,10 +193,9 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static RequestBlock* SetHandleServerManagerFactory(RequestBlock* e, ServerManagerFactory factory)
+    internal unsafe static FactoryHandle* SetHandleServerManagerFactory(FactoryHandle* e, ServerManagerFactory factory)
     {
-        IntPtr intPtr = (IntPtr)GCHandle.Alloc(factory);
-        *(long*)e = (long)intPtr.ToPointer();
+        *(long*)e = (long)GCHandle.ToIntPtr(GCHandle.Alloc(factory));
         return e;
     }
 
@@ -215,7 +214,7 @@ internal partial class Module1
 
     internal unsafe static void DestroyIis7Handlers(IIS7Handlers* e)
     {
-        FreeGcHandleBe(&e->factory);
+        FreeGcHandle(&e->factory);
         FreeGcHandle(&e->location);
         FreeGcHandle(&e->installDir);
         FreeGcHandle(&e->second);
@@ -273,7 +272,7 @@ internal partial class Module1
 
     internal unsafe static void DestroyIis7HttpErrors(IIS7HttpErrors* e)
     {
-        FreeGcHandleBe(&e->factory);
+        FreeGcHandle(&e->factory);
         FreeGcHandle(&e->location);
     }
 

@@ -364,22 +364,18 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void FreeGcHandle(ConfigBlock* e)
+    internal unsafe static void FreeGcHandle(StringHandle* e)
     {
         // Frees the handle stored in the block and zeroes the slot. A second call would then see a
         // zero handle instead of a freed one.
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Free();
+        GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Free();
         *(long*)e = 0L;
     }
 
     [SecuritySafeCritical]
-    internal unsafe static string GetHandleString(ConfigBlock* e)
+    internal unsafe static string GetHandleString(StringHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        return (string)gCHandle.Target;
+        return (string)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
     internal unsafe static void ReleaseStdBuffer(std.ao* e)
@@ -389,20 +385,16 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void FreeGcHandleBe(RequestBlock* e)
+    internal unsafe static void FreeGcHandle(FactoryHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Free();
+        GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Free();
         *(long*)e = 0L;
     }
 
     [SecuritySafeCritical]
-    internal unsafe static ServerManagerFactory GetHandleServerManagerFactory(RequestBlock* e)
+    internal unsafe static ServerManagerFactory GetHandleServerManagerFactory(FactoryHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        return (ServerManagerFactory)gCHandle.Target;
+        return (ServerManagerFactory)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
     internal unsafe static std.r* CopyPointerValue(std.af* e, std.r* result)
@@ -527,11 +519,9 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void FreeGcHandleFk(SessionBlock* e)
+    internal unsafe static void FreeGcHandle(StringEnumeratorHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Free();
+        GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Free();
         *(long*)e = 0L;
     }
 
@@ -546,50 +536,44 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal unsafe static ConfigBlock* AllocateGcHandle(ConfigBlock* e)
+    internal unsafe static StringHandle* AllocateGcHandle(StringHandle* e)
     {
         // Allocates an empty normal handle whose target is set later. The block owns it until the
         // matching Free call.
-        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(long*)e = (long)intPtr.ToPointer();
+        *(long*)e = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return e;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static ConfigBlock* SetHandleString(ConfigBlock* e, string s)
+    internal unsafe static StringHandle* SetHandleString(StringHandle* e, string s)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Target = s;
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)e));
+        handle.Target = s;
         return e;
     }
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal unsafe static SessionBlock* AllocateGcHandleFk(SessionBlock* e)
+    internal unsafe static StringEnumeratorHandle* AllocateGcHandle(StringEnumeratorHandle* e)
     {
-        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(long*)e = (long)intPtr.ToPointer();
+        *(long*)e = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return e;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static SessionBlock* SetStringEnumeratorHandle(SessionBlock* e, IEnumerator<string> s)
+    internal unsafe static StringEnumeratorHandle* SetStringEnumeratorHandle(StringEnumeratorHandle* e, IEnumerator<string> s)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Target = s;
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)e));
+        handle.Target = s;
         return e;
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IEnumerator<string> GetHandleEnumerator(SessionBlock* e)
+    internal unsafe static IEnumerator<string> GetHandleEnumerator(StringEnumeratorHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        return (IEnumerator<string>)gCHandle.Target;
+        return (IEnumerator<string>)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
     internal unsafe static void ReleaseStdGa(std.NativeLongBlock24D* e)
@@ -2045,76 +2029,64 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal unsafe static CacheBlock* AllocateGcHandleKs(CacheBlock* e)
+    internal unsafe static StringPairEnumeratorHandle* AllocateGcHandle(StringPairEnumeratorHandle* e)
     {
-        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(long*)e = (long)intPtr.ToPointer();
+        *(long*)e = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return e;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static void FreeGcHandleKs(CacheBlock* e)
+    internal unsafe static void FreeGcHandle(StringPairEnumeratorHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Free();
+        GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Free();
         *(long*)e = 0L;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static CacheBlock* SetStringPairEnumeratorHandle(CacheBlock* e, IEnumerator<StringPair> s)
+    internal unsafe static StringPairEnumeratorHandle* SetStringPairEnumeratorHandle(StringPairEnumeratorHandle* e, IEnumerator<StringPair> s)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Target = s;
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)e));
+        handle.Target = s;
         return e;
     }
 
     [SecuritySafeCritical]
-    internal unsafe static IEnumerator<StringPair> GetHandleStringPairEnumerator(CacheBlock* e)
+    internal unsafe static IEnumerator<StringPair> GetHandleStringPairEnumerator(StringPairEnumeratorHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        return (IEnumerator<StringPair>)gCHandle.Target;
+        return (IEnumerator<StringPair>)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal unsafe static SecurityBlock* AllocateGcHandleKt(SecurityBlock* e)
+    internal unsafe static StringPairHandle* AllocateGcHandle(StringPairHandle* e)
     {
-        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(long*)e = (long)intPtr.ToPointer();
+        *(long*)e = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return e;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void FreeGcHandleKt(SecurityBlock* e)
+    internal unsafe static void FreeGcHandle(StringPairHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Free();
+        GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Free();
         *(long*)e = 0L;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static SecurityBlock* SetStringPairHandle(SecurityBlock* e, StringPair s)
+    internal unsafe static StringPairHandle* SetStringPairHandle(StringPairHandle* e, StringPair s)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        gCHandle.Target = s;
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)e));
+        handle.Target = s;
         return e;
     }
 
     [SecuritySafeCritical]
-    internal unsafe static StringPair GetHandleStringPair(SecurityBlock* e)
+    internal unsafe static StringPair GetHandleStringPair(StringPairHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        return (StringPair)gCHandle.Target;
+        return (StringPair)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
     internal unsafe static IISManagerFactory* ReturnManagerFactory(IISManagerFactory* e, IISManagerFactory* other)
@@ -2171,11 +2143,9 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static string GetHandleStringAn(ConfigBlock* e)
+    internal unsafe static string GetHandleStringAn(StringHandle* e)
     {
-        IntPtr intPtr = new IntPtr(*(long*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        return (string)gCHandle.Target;
+        return (string)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
     /// <summary>
@@ -2347,7 +2317,7 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static void FailInitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* reason)
     {
-        SetHandleString((ConfigBlock*)reason, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        SetHandleString((StringHandle*)reason, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         FinishNativeStartup();
     }
 
@@ -2355,7 +2325,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* reason)
     {
-        SetHandleString((ConfigBlock*)reason, "The C++ module failed to load during registration for the unload events.\n");
+        SetHandleString((StringHandle*)reason, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUnloadHandler(OnDomainUnload);
     }
 
@@ -2431,14 +2401,14 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static CrtImplementationDetails.LanguageSupport* AllocateLanguageSupport(CrtImplementationDetails.LanguageSupport* reason)
     {
-        AllocateGcHandle((ConfigBlock*)reason);
+        AllocateGcHandle((StringHandle*)reason);
         return reason;
     }
 
     [SecurityCritical]
     internal unsafe static void FreeLanguageSupport(CrtImplementationDetails.LanguageSupport* reason)
     {
-        FreeGcHandle((ConfigBlock*)reason);
+        FreeGcHandle((StringHandle*)reason);
     }
 
     [DebuggerStepThrough]
@@ -2450,7 +2420,7 @@ internal partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetHandleString((ConfigBlock*)reason, "The C++ module failed to load.\n");
+            SetHandleString((StringHandle*)reason, "The C++ module failed to load.\n");
             // The increment runs in a finally block, so a thread abort can't separate it from
             // setting flag. Cleanup then decrements only a count that was actually taken.
             RuntimeHelpers.PrepareConstrainedRegions();
@@ -2472,7 +2442,7 @@ internal partial class Module1
             }
             // The message reported is whatever stage string was last stored in the handle, which
             // names the step that failed.
-            ThrowModuleLoadException(GetHandleString((ConfigBlock*)reason), ex);
+            ThrowModuleLoadException(GetHandleString((StringHandle*)reason), ex);
         }
         catch
         {
@@ -2480,7 +2450,7 @@ internal partial class Module1
             {
                 ReleaseLoaderLockOnFailure(reason, null);
             }
-            ThrowModuleLoadException(GetHandleString((ConfigBlock*)reason), null);
+            ThrowModuleLoadException(GetHandleString((StringHandle*)reason), null);
         }
     }
 
@@ -2490,8 +2460,7 @@ internal partial class Module1
     {
         if (threadDataHandle != null)
         {
-            IntPtr intPtr = new IntPtr(threadDataHandle);
-            return (ValueType)GCHandle.FromIntPtr(intPtr);
+            return GCHandle.FromIntPtr(new IntPtr(threadDataHandle));
         }
         return null;
     }
@@ -2607,8 +2576,7 @@ internal partial class Module1
             // 256 bytes hold 32 function pointers of 8 bytes each, which matches exitListSize =
             // 32. The begin pointer is stored encoded, and begin equal to end means the list is
             // empty.
-            IntPtr intPtr = Marshal.AllocHGlobal(256);
-            exitListBegin = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            exitListBegin = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
             exitListEnd = exitListBegin;
             exitListSize = 32uL;
             result = 1;
@@ -2624,8 +2592,7 @@ internal partial class Module1
         {
             // This is the same 32-entry, 256-byte table as above, set up for the app-domain exit
             // list.
-            IntPtr intPtr = Marshal.AllocHGlobal(256);
-            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32uL;
         }

@@ -155,15 +155,15 @@ internal struct _EXCEPTION_POINTERS { internal long value; }
 /// <summary>
 /// One slot each: the GCHandle that Module1's helpers allocate, read and free.
 /// </summary>
-internal struct ConfigBlock { internal long value; }
+internal struct StringHandle { internal long value; }
 
-internal struct RequestBlock { internal long value; }
+internal struct FactoryHandle { internal long value; }
 
-internal struct SessionBlock { internal long value; }
+internal struct StringEnumeratorHandle { internal long value; }
 
-internal struct CacheBlock { internal long value; }
+internal struct StringPairEnumeratorHandle { internal long value; }
 
-internal struct SecurityBlock { internal long value; }
+internal struct StringPairHandle { internal long value; }
 
 internal struct IIS75HttpError { }
 
