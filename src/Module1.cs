@@ -448,7 +448,7 @@ internal partial class Module1
         return (std.ax*)memory;
     }
 
-    internal unsafe static void ReleaseIis7HttpErrors(IIS75HttpErrors* e)
+    internal unsafe static void ReleaseIis75HttpErrors(IIS75HttpErrors* e)
     {
         DestroyIis7HttpErrors((IIS7HttpErrors*)e);
     }
@@ -484,7 +484,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsBindingIis75(IIS75ServerManager* e, Binding binding)
+    internal unsafe static bool IsSniBinding(IIS75ServerManager* e, Binding binding)
     {
         return false;
     }
@@ -654,7 +654,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsSslBindingIis85(IIS85ServerManager* e, Binding binding)
+    internal unsafe static bool IsSniBinding(IIS85ServerManager* e, Binding binding)
     {
         // Bit 1 of SslFlags marks the binding as using SNI.
         return ((int)binding.SslFlags & 1) != 0;
@@ -1449,12 +1449,12 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void IsIpSecurityCheck(IIS7IpSecurity* e)
+    internal unsafe static void ReleaseIis7IpSecurity(IIS7IpSecurity* e)
     {
         DestroyIpSecurity((IISIpSecurity*)e);
     }
 
-    internal unsafe static void DisposeIpRestrictions(IIS7IpSecurityRestrictions* e)
+    internal unsafe static void ReleaseIis7IpSecurityRestrictions(IIS7IpSecurityRestrictions* e)
     {
         DestroyIpSecurityRestrictions((IISIpSecurityRestrictions*)e);
     }
@@ -1657,7 +1657,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsBindingIis7ServerManager(IIS7ServerManager* e, Binding binding)
+    internal unsafe static bool IsSniBinding(IIS7ServerManager* e, Binding binding)
     {
         return false;
     }
@@ -1929,7 +1929,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsBindingIis7WebSite(IIS7WebSite* e, Binding binding)
+    internal unsafe static bool IsSniBinding(IIS7WebSite* e, Binding binding)
     {
         return false;
     }
@@ -1971,14 +1971,14 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsSslBinding(IIS8ServerManager* e, Binding binding)
+    internal unsafe static bool IsSniBinding(IIS8ServerManager* e, Binding binding)
     {
         // Bit 1 of SslFlags marks the binding as using SNI.
         return ((int)binding.SslFlags & 1) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsSslBindingIis8(IIS8WebSite* e, Binding binding)
+    internal unsafe static bool IsSniBinding(IIS8WebSite* e, Binding binding)
     {
         return ((int)binding.SslFlags & 1) != 0;
     }

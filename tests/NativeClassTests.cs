@@ -14,7 +14,7 @@ public unsafe class NativeClassTests
                 IIS75HttpErrors errors = new IIS75HttpErrors();
                 Module1.ConstructIis7HttpErrors((IIS7HttpErrors*)&errors, f, "Site/app");
                 Module1.SetIis75HttpErrorsAbsolutePaths(&errors, true);
-                Module1.ReleaseIis7HttpErrors(&errors);
+                Module1.ReleaseIis75HttpErrors(&errors);
             });
             folder.Check(f =>
             {
@@ -89,19 +89,19 @@ public unsafe class NativeClassTests
     }
 
     [Fact]
-    public void SslBindingsAreThoseWithTheSniBit()
+    public void SniBindingsAreThoseWithTheSniBit()
     {
         using (new ConfigFolder())
         using (ServerManagerFactory f = ServerManagerFactory.createInstance())
         {
             Binding sni = f.getSite("Site").Bindings[0];
             Binding plain = f.getSite("Site").Bindings[1];
-            Assert.True(Module1.IsSslBinding(null, sni));
-            Assert.True(Module1.IsSslBindingIis8(null, sni));
-            Assert.True(Module1.IsSslBindingIis85(null, sni));
-            Assert.False(Module1.IsSslBinding(null, plain));
-            Assert.False(Module1.IsSslBindingIis8(null, plain));
-            Assert.False(Module1.IsSslBindingIis85(null, plain));
+            Assert.True(Module1.IsSniBinding((IIS8ServerManager*)null, sni));
+            Assert.True(Module1.IsSniBinding((IIS8WebSite*)null, sni));
+            Assert.True(Module1.IsSniBinding((IIS85ServerManager*)null, sni));
+            Assert.False(Module1.IsSniBinding((IIS8ServerManager*)null, plain));
+            Assert.False(Module1.IsSniBinding((IIS8WebSite*)null, plain));
+            Assert.False(Module1.IsSniBinding((IIS85ServerManager*)null, plain));
         }
     }
 }
