@@ -778,7 +778,7 @@ internal partial class Module1
         return list;
     }
 
-    internal unsafe static List<string> GetIntegratedHandlerNames(IIS7Handlers* e)
+    internal unsafe static List<string> GetAspNet40HandlerNames(IIS7Handlers* e)
     {
         List<string> list = new List<string>();
         list.Add("TraceHandler-Integrated-4.0");
@@ -836,7 +836,7 @@ internal partial class Module1
         return list;
     }
 
-    internal unsafe static List<string> GetIsapiHandlerNames2(IIS7Handlers* e)
+    internal unsafe static List<string> GetAspNet20HandlerNames(IIS7Handlers* e)
     {
         List<string> list = new List<string>();
         list.Add("rules-Integrated");
@@ -871,7 +871,7 @@ internal partial class Module1
         return list;
     }
 
-    internal unsafe static List<string> GetAspNetIsapi11HandlerNames(IIS7Handlers* e)
+    internal unsafe static List<string> GetAspNet11HandlerNames(IIS7Handlers* e)
     {
         List<string> list = new List<string>();
         list.Add("ASPNET-ISAPI-1.1-HttpRemotingHandlerFactory-soap");
@@ -884,15 +884,15 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The order is Integrated 4.0 names, then the 2.0 names, then the ASP.NET 1.1 names.
+    /// The order is the ASP.NET 4.0 names, then the 2.0 names, then the 1.1 names.
     /// Duplicates across the lists are kept.
     /// </summary>
     internal unsafe static List<string> GetAllHandlerNames(IIS7Handlers* e)
     {
         List<string> list = new List<string>();
-        list.AddRange(GetIntegratedHandlerNames(e));
-        list.AddRange(GetIsapiHandlerNames2(e));
-        list.AddRange(GetAspNetIsapi11HandlerNames(e));
+        list.AddRange(GetAspNet40HandlerNames(e));
+        list.AddRange(GetAspNet20HandlerNames(e));
+        list.AddRange(GetAspNet11HandlerNames(e));
         return list;
     }
 
@@ -958,7 +958,7 @@ internal partial class Module1
     /// <summary>
     /// Returns the keys of the extension map, which are the handler names, not the extensions.
     /// </summary>
-    internal unsafe static List<string> GetSsincExtensions(IIS7Handlers* e)
+    internal unsafe static List<string> GetSsincExtensionHandlerNames(IIS7Handlers* e)
     {
         List<string> list = new List<string>();
         foreach (string key in GetSsincExtensionMap(e).Keys)

@@ -70,7 +70,7 @@ public unsafe class HandlerTests
         Assert.Equal(52 + 29 + 6, all.Count);
         Assert.Equal("TraceHandler-Integrated-4.0", all[0]);
         Assert.Equal("ASPNET-ISAPI-1.1-AXD", all[all.Count - 1]);
-        Assert.Equal(new[] { "SSINC-htm", "SSINC-html" }, Module1.GetSsincExtensions(null));
+        Assert.Equal(new[] { "SSINC-htm", "SSINC-html" }, Module1.GetSsincExtensionHandlerNames(null));
         Assert.Contains("StaticFile", Module1.GetStaticHandlerNames(null));
         Assert.Contains("ASPClassic", Module1.GetAspClassicHandlerNames(null));
         using (new ConfigFolder())
