@@ -903,10 +903,10 @@ internal partial class Module1
     internal unsafe static List<HandlerElement> FilterHandlersByName(IIS7Handlers* e, HandlerCollection handlers)
     {
         List<HandlerElement> list = new List<HandlerElement>();
-        List<string> list2 = GetColdFusionHandlerNames(e);
+        List<string> coldFusionNames = GetColdFusionHandlerNames(e);
         foreach (HandlerElement handler in handlers)
         {
-            if (list2.Contains(handler.Name))
+            if (coldFusionNames.Contains(handler.Name))
             {
                 list.Add(handler);
             }
@@ -998,13 +998,12 @@ internal partial class Module1
     internal unsafe static List<HandlerElement> CreateSsincHandlers(IIS7Handlers* e, HandlerCollection handlers)
     {
         List<HandlerElement> list = new List<HandlerElement>();
-        List<HandlerElement> list2 = FindHandlersByNames(e, GetSsincHandlerNames(e));
-        if (list2.Count != 0)
+        List<HandlerElement> ssincHandlers = FindHandlersByNames(e, GetSsincHandlerNames(e));
+        if (ssincHandlers.Count != 0)
         {
-            HandlerElement copyFromHandler = list2[0];
-            Dictionary<string, string> dictionary = GetSsincExtensionMap(e);
+            HandlerElement copyFromHandler = ssincHandlers[0];
             {
-                foreach (KeyValuePair<string, string> item in dictionary)
+                foreach (KeyValuePair<string, string> item in GetSsincExtensionMap(e))
                 {
                     HandlerElement handlerElement = handlers.CreateElement();
                     copyElementAttributes(copyFromHandler, handlerElement);
@@ -1028,11 +1027,10 @@ internal partial class Module1
         List<HandlerInfo> list = new List<HandlerInfo>();
         if (!string.IsNullOrEmpty(installDir))
         {
-            string text = ((!(version == "4")) ? "\\php-cgi.exe" : "\\php.exe");
-            string text2 = installDir + text;
-            list.Add(new HandlerInfo("PHP-php", "*.php", "CgiModule", "*", text2, "Either"));
-            list.Add(new HandlerInfo("PHP-php3", "*.php3", "CgiModule", "*", text2, "Either"));
-            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "CgiModule", "*", text2, "Either"));
+            string scriptProcessor = installDir + (version != "4" ? "\\php-cgi.exe" : "\\php.exe");
+            list.Add(new HandlerInfo("PHP-php", "*.php", "CgiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("PHP-php3", "*.php3", "CgiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "CgiModule", "*", scriptProcessor, "Either"));
         }
         return list;
     }
@@ -1047,23 +1045,18 @@ internal partial class Module1
         {
             return null;
         }
-        string text = ((!(version == "4")) ? "\\php-cgi.exe" : "\\php.exe");
-        string scriptProcessor = installDir + text;
-        string verb = "*";
-        string modules = "CgiModule";
-        string path = "*." + ext;
-        string text2 = "PHP-" + ext;
-        HandlerElement obj = handlers.CreateElement();
-        obj.Name = text2;
-        obj.Path = path;
-        obj.Modules = modules;
-        obj.Verb = verb;
+        string scriptProcessor = installDir + (version != "4" ? "\\php-cgi.exe" : "\\php.exe");
+        HandlerElement handler = handlers.CreateElement();
+        handler.Name = "PHP-" + ext;
+        handler.Path = "*." + ext;
+        handler.Modules = "CgiModule";
+        handler.Verb = "*";
         if (!string.IsNullOrEmpty(scriptProcessor))
         {
-            obj.ScriptProcessor = scriptProcessor;
+            handler.ScriptProcessor = scriptProcessor;
         }
-        obj.ResourceType = "Either";
-        return obj;
+        handler.ResourceType = "Either";
+        return handler;
     }
 
     internal unsafe static List<HandlerInfo> GetPhpIsapiHandlerInfos(IIS7Handlers* e, string installDir, string version)
@@ -1071,11 +1064,10 @@ internal partial class Module1
         List<HandlerInfo> list = new List<HandlerInfo>();
         if (!string.IsNullOrEmpty(installDir))
         {
-            string text = ((!(version == "4")) ? "\\php5isapi.dll" : "\\sapi\\php4isapi.dll");
-            string text2 = installDir + text;
-            list.Add(new HandlerInfo("PHP-php", "*.php", "IsapiModule", "*", text2, "Either"));
-            list.Add(new HandlerInfo("PHP-php3", "*.php3", "IsapiModule", "*", text2, "Either"));
-            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "IsapiModule", "*", text2, "Either"));
+            string scriptProcessor = installDir + (version != "4" ? "\\php5isapi.dll" : "\\sapi\\php4isapi.dll");
+            list.Add(new HandlerInfo("PHP-php", "*.php", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("PHP-php3", "*.php3", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "IsapiModule", "*", scriptProcessor, "Either"));
         }
         return list;
     }
@@ -1086,23 +1078,18 @@ internal partial class Module1
         {
             return null;
         }
-        string text = ((!(version == "4")) ? "\\php5isapi.dll" : "\\sapi\\php4isapi.dll");
-        string scriptProcessor = installDir + text;
-        string verb = "*";
-        string modules = "IsapiModule";
-        string path = "*." + ext;
-        string text2 = "PHP-" + ext;
-        HandlerElement obj = handlers.CreateElement();
-        obj.Name = text2;
-        obj.Path = path;
-        obj.Modules = modules;
-        obj.Verb = verb;
+        string scriptProcessor = installDir + (version != "4" ? "\\php5isapi.dll" : "\\sapi\\php4isapi.dll");
+        HandlerElement handler = handlers.CreateElement();
+        handler.Name = "PHP-" + ext;
+        handler.Path = "*." + ext;
+        handler.Modules = "IsapiModule";
+        handler.Verb = "*";
         if (!string.IsNullOrEmpty(scriptProcessor))
         {
-            obj.ScriptProcessor = scriptProcessor;
+            handler.ScriptProcessor = scriptProcessor;
         }
-        obj.ResourceType = "Either";
-        return obj;
+        handler.ResourceType = "Either";
+        return handler;
     }
 
     internal unsafe static List<HandlerInfo> GetPhpFastCgiHandlerInfos(IIS7Handlers* e, string installDir, string version, string arguments)
@@ -1112,14 +1099,14 @@ internal partial class Module1
         {
             // FastCGI script processors put arguments after a '|'. With no arguments the separator
             // is omitted, giving, for example, "C:\php\php-cgi.exe".
-            string text = ((!string.IsNullOrEmpty(arguments)) ? ("|" + arguments) : "");
-            string text2 = ((!(version == "4")) ? "php-cgi.exe" : "php.exe");
+            string argumentsSuffix = ((!string.IsNullOrEmpty(arguments)) ? ("|" + arguments) : "");
+            string exeName = (version != "4" ? "php-cgi.exe" : "php.exe");
             // For example, installDir "C:\php", version "5" and arguments "-c x.ini" give
             // "C:\php\php-cgi.exe|-c x.ini".
-            string text3 = string.Format("{0}\\{1}{2}", installDir, text2, text);
-            list.Add(new HandlerInfo("PHP-php", "*.php", "FastCgiModule", "GET,HEAD,POST", text3, "Either"));
-            list.Add(new HandlerInfo("PHP-php3", "*.php3", "FastCgiModule", "GET,HEAD,POST", text3, "Either"));
-            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "FastCgiModule", "GET,HEAD,POST", text3, "Either"));
+            string scriptProcessor = string.Format("{0}\\{1}{2}", installDir, exeName, argumentsSuffix);
+            list.Add(new HandlerInfo("PHP-php", "*.php", "FastCgiModule", "GET,HEAD,POST", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("PHP-php3", "*.php3", "FastCgiModule", "GET,HEAD,POST", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("PHP-phtml", "*.phtml", "FastCgiModule", "GET,HEAD,POST", scriptProcessor, "Either"));
         }
         return list;
     }
@@ -1130,24 +1117,20 @@ internal partial class Module1
         {
             return null;
         }
-        string text = ((!string.IsNullOrEmpty(arguments)) ? ("|" + arguments) : "");
-        string text2 = ((!(version == "4")) ? "php-cgi.exe" : "php.exe");
-        string scriptProcessor = $"{installDir}\\{text2}{text}";
-        string verb = "GET,HEAD,POST";
-        string modules = "FastCgiModule";
-        string path = "*." + ext;
-        string text3 = "PHP-" + ext;
-        HandlerElement obj = handlers.CreateElement();
-        obj.Name = text3;
-        obj.Path = path;
-        obj.Modules = modules;
-        obj.Verb = verb;
+        string argumentsSuffix = ((!string.IsNullOrEmpty(arguments)) ? ("|" + arguments) : "");
+        string exeName = (version != "4" ? "php-cgi.exe" : "php.exe");
+        string scriptProcessor = $"{installDir}\\{exeName}{argumentsSuffix}";
+        HandlerElement handler = handlers.CreateElement();
+        handler.Name = "PHP-" + ext;
+        handler.Path = "*." + ext;
+        handler.Modules = "FastCgiModule";
+        handler.Verb = "GET,HEAD,POST";
         if (!string.IsNullOrEmpty(scriptProcessor))
         {
-            obj.ScriptProcessor = scriptProcessor;
+            handler.ScriptProcessor = scriptProcessor;
         }
-        obj.ResourceType = "Either";
-        return obj;
+        handler.ResourceType = "Either";
+        return handler;
     }
 
     internal unsafe static List<HandlerInfo> GetPerlCgiHandlerInfos(IIS7Handlers* e, string installDir)
@@ -1169,21 +1152,17 @@ internal partial class Module1
             return null;
         }
         string scriptProcessor = installDir + "\\bin\\perl.exe \"%s\" %s";
-        string verb = "GET,HEAD,POST";
-        string modules = "CgiModule";
-        string path = "*." + ext;
-        string text = "Perl-" + ext;
-        HandlerElement obj = handlers.CreateElement();
-        obj.Name = text;
-        obj.Path = path;
-        obj.Modules = modules;
-        obj.Verb = verb;
+        HandlerElement handler = handlers.CreateElement();
+        handler.Name = "Perl-" + ext;
+        handler.Path = "*." + ext;
+        handler.Modules = "CgiModule";
+        handler.Verb = "GET,HEAD,POST";
         if (!string.IsNullOrEmpty(scriptProcessor))
         {
-            obj.ScriptProcessor = scriptProcessor;
+            handler.ScriptProcessor = scriptProcessor;
         }
-        obj.ResourceType = "Either";
-        return obj;
+        handler.ResourceType = "Either";
+        return handler;
     }
 
     internal unsafe static List<HandlerInfo> GetPerlIsapiHandlerInfos(IIS7Handlers* e, string installDir)
@@ -1223,21 +1202,17 @@ internal partial class Module1
             return null;
         }
         string scriptProcessor = installDir + "\\python.exe -u \"%s\" %s";
-        string verb = "*";
-        string modules = "CgiModule";
-        string path = "*." + ext;
-        string text = "Python-" + ext;
-        HandlerElement obj = handlers.CreateElement();
-        obj.Name = text;
-        obj.Path = path;
-        obj.Modules = modules;
-        obj.Verb = verb;
+        HandlerElement handler = handlers.CreateElement();
+        handler.Name = "Python-" + ext;
+        handler.Path = "*." + ext;
+        handler.Modules = "CgiModule";
+        handler.Verb = "*";
         if (!string.IsNullOrEmpty(scriptProcessor))
         {
-            obj.ScriptProcessor = scriptProcessor;
+            handler.ScriptProcessor = scriptProcessor;
         }
-        obj.ResourceType = "Either";
-        return obj;
+        handler.ResourceType = "Either";
+        return handler;
     }
 
     internal unsafe static List<HandlerInfo> GetMivaHandlerInfos(IIS7Handlers* e, string installDir)
@@ -1257,15 +1232,15 @@ internal partial class Module1
         // produced, including the wildcard.
         if (!string.IsNullOrEmpty(installDir) && !string.IsNullOrEmpty(wildcardDir))
         {
-            string text = installDir + "\\jrun_iis6.dll";
-            list.Add(new HandlerInfo("ColdFusion8-cfm", "*.cfm", "IsapiModule", "*", text, "Unspecified"));
-            list.Add(new HandlerInfo("ColdFusion8-cfml", "*.cfml", "IsapiModule", "*", text, "Unspecified"));
-            list.Add(new HandlerInfo("ColdFusion8-jsp", "*.jsp", "IsapiModule", "*", text, "Unspecified"));
-            list.Add(new HandlerInfo("ColdFusion8-jws", "*.jws", "IsapiModule", "*", text, "Unspecified"));
-            list.Add(new HandlerInfo("ColdFusion8-cfc", "*.cfc", "IsapiModule", "*", text, "Unspecified"));
-            list.Add(new HandlerInfo("ColdFusion8-cfr", "*.cfr", "IsapiModule", "*", text, "Unspecified"));
-            list.Add(new HandlerInfo("ColdFusion8-cfswf", "*.cfswf", "IsapiModule", "*", text, "Unspecified"));
-            list.Add(new HandlerInfo("ColdFusion8-mxml", "*.mxml", "IsapiModule", "*", text, "Unspecified"));
+            string scriptProcessor = installDir + "\\jrun_iis6.dll";
+            list.Add(new HandlerInfo("ColdFusion8-cfm", "*.cfm", "IsapiModule", "*", scriptProcessor, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-cfml", "*.cfml", "IsapiModule", "*", scriptProcessor, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-jsp", "*.jsp", "IsapiModule", "*", scriptProcessor, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-jws", "*.jws", "IsapiModule", "*", scriptProcessor, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-cfc", "*.cfc", "IsapiModule", "*", scriptProcessor, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-cfr", "*.cfr", "IsapiModule", "*", scriptProcessor, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-cfswf", "*.cfswf", "IsapiModule", "*", scriptProcessor, "Unspecified"));
+            list.Add(new HandlerInfo("ColdFusion8-mxml", "*.mxml", "IsapiModule", "*", scriptProcessor, "Unspecified"));
             // The wildcard mapping uses "*" both as its path and as its verb, so it matches every
             // request.
             string path = "*";
@@ -1279,15 +1254,15 @@ internal partial class Module1
         List<HandlerInfo> list = new List<HandlerInfo>();
         if (!string.IsNullOrEmpty(installDir) && !string.IsNullOrEmpty(wildcardDir))
         {
-            string text = installDir + "\\jrun_iis6.dll";
-            list.Add(new HandlerInfo("ColdFusion9-cfm", "*.cfm", "IsapiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ColdFusion9-cfml", "*.cfml", "IsapiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ColdFusion9-jsp", "*.jsp", "IsapiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ColdFusion9-jws", "*.jws", "IsapiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ColdFusion9-cfc", "*.cfc", "IsapiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ColdFusion9-hbmxml", "*.hbmxml", "IsapiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ColdFusion9-cfswf", "*.cfswf", "IsapiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ColdFusion9-cfr", "*.cfr", "IsapiModule", "*", text, "Either"));
+            string scriptProcessor = installDir + "\\jrun_iis6.dll";
+            list.Add(new HandlerInfo("ColdFusion9-cfm", "*.cfm", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-cfml", "*.cfml", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-jsp", "*.jsp", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-jws", "*.jws", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-cfc", "*.cfc", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-hbmxml", "*.hbmxml", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-cfswf", "*.cfswf", "IsapiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ColdFusion9-cfr", "*.cfr", "IsapiModule", "*", scriptProcessor, "Either"));
             string path = "*";
             list.Add(new HandlerInfo("ColdFusion9-wildcard", path, "IsapiModule", path, wildcardDir + "\\jrun_iis6_wildcard.dll", "Unspecified"));
         }
@@ -1299,10 +1274,10 @@ internal partial class Module1
         List<HandlerInfo> list = new List<HandlerInfo>();
         if (!string.IsNullOrEmpty(installDir))
         {
-            string text = installDir + "\\php-cgi.exe|-dauto_prepend_file=auth.php";
-            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-php", "*.php", "FastCgiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-php3", "*.php3", "FastCgiModule", "*", text, "Either"));
-            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-html", "*.html", "FastCgiModule", "*", text, "Either"));
+            string scriptProcessor = installDir + "\\php-cgi.exe|-dauto_prepend_file=auth.php";
+            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-php", "*.php", "FastCgiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-php3", "*.php3", "FastCgiModule", "*", scriptProcessor, "Either"));
+            list.Add(new HandlerInfo("ZalnotorEngine-FastCGI-html", "*.html", "FastCgiModule", "*", scriptProcessor, "Either"));
         }
         return list;
     }
@@ -1314,8 +1289,8 @@ internal partial class Module1
         {
             // The ini path is wrapped in quotes, so a dispatcherPhpIniPath with spaces stays one
             // argument after "-c".
-            string text = installDir + "\\php-cgi.exe|-c \"" + dispatcherPhpIniPath + "\\dispatcher-php.ini\"";
-            list.Add(new HandlerInfo("DispatcherEngine-FastCGI-php", "*.php", "FastCgiModule", "*", text, "Either"));
+            string scriptProcessor = installDir + "\\php-cgi.exe|-c \"" + dispatcherPhpIniPath + "\\dispatcher-php.ini\"";
+            list.Add(new HandlerInfo("DispatcherEngine-FastCGI-php", "*.php", "FastCgiModule", "*", scriptProcessor, "Either"));
         }
         return list;
     }
@@ -1361,33 +1336,33 @@ internal partial class Module1
         {
             case IHandlers.HandlerType.IHandlers_HandlerType_HT_COLDFUSION8:
                 {
-                    foreach (HandlerElement item in list)
+                    foreach (HandlerElement handler in list)
                     {
                         // Every ColdFusion 8 mapping except the wildcard gets ResponseBufferLimit
                         // 0, so responses are not buffered. Only the wildcard gets RequireAccess
                         // "None". The two settings are mutually exclusive per element.
-                        if (!(item.Name == "ColdFusion8-wildcard"))
+                        if (handler.Name != "ColdFusion8-wildcard")
                         {
-                            item.ResponseBufferLimit = 0L;
+                            handler.ResponseBufferLimit = 0L;
                         }
                         else
                         {
-                            item.RequireAccess = "None";
+                            handler.RequireAccess = "None";
                         }
                     }
                     break;
                 }
             case IHandlers.HandlerType.IHandlers_HandlerType_HT_COLDFUSION9:
                 {
-                    foreach (HandlerElement item2 in list)
+                    foreach (HandlerElement handler in list)
                     {
-                        if (!(item2.Name == "ColdFusion9-wildcard"))
+                        if (handler.Name != "ColdFusion9-wildcard")
                         {
-                            item2.ResponseBufferLimit = 0L;
+                            handler.ResponseBufferLimit = 0L;
                         }
                         else
                         {
-                            item2.RequireAccess = "None";
+                            handler.RequireAccess = "None";
                         }
                     }
                     break;
@@ -1397,9 +1372,9 @@ internal partial class Module1
             case IHandlers.HandlerType.IHandlers_HandlerType_HT_PHP5_FASTCGI:
             case IHandlers.HandlerType.IHandlers_HandlerType_HT_PHP5_MODULE:
                 {
-                    foreach (HandlerElement item3 in list)
+                    foreach (HandlerElement handler in list)
                     {
-                        item3.ResponseBufferLimit = 0L;
+                        handler.ResponseBufferLimit = 0L;
                     }
                     break;
                 }
@@ -1466,78 +1441,78 @@ internal partial class Module1
     /// </summary>
     internal unsafe static string ConvertMaskToAddress(IIS7IpSecurityRestrictions* e, string ip, string mask)
     {
-        int result = 0;
-        if (int.TryParse(mask, out result) && result >= 0)
+        int prefixLength = 0;
+        if (int.TryParse(mask, out prefixLength) && prefixLength >= 0)
         {
             IPAddress address = null;
             if (!IPAddress.TryParse(ip, out address))
             {
                 return mask;
             }
-            int num;
-            byte[] array;
+            int hostBits;
+            byte[] maskBytes;
             if (AddressFamily.InterNetworkV6 == address.AddressFamily)
             {
-                if (result > 128)
+                if (prefixLength > 128)
                 {
                     return mask;
                 }
                 // A zero prefix is answered directly with the all-zero address. The loop below
                 // always starts from an all-ones mask, so it is never reached for this case.
-                if (result == 0)
+                if (prefixLength == 0)
                 {
                     return "::";
                 }
-                // num counts the host bits, which are the low-order bits to clear. For example,
-                // /64 on IPv6 gives 128 - 64 = 64, which clears the last eight bytes.
-                num = 128 - result;
-                array = IPAddress.Parse("ffff:ffff:ffff:ffff:ffff:ffff:ffff:ffff").GetAddressBytes();
+                // hostBits counts the low-order bits to clear. For example, /64 on IPv6 gives
+                // 128 - 64 = 64, which clears the last eight bytes.
+                hostBits = 128 - prefixLength;
+                maskBytes = IPAddress.Parse("ffff:ffff:ffff:ffff:ffff:ffff:ffff:ffff").GetAddressBytes();
             }
             else
             {
-                if (result > 32)
+                if (prefixLength > 32)
                 {
                     return mask;
                 }
-                if (result == 0)
+                if (prefixLength == 0)
                 {
                     return "0.0.0.0";
                 }
-                // For example, /20 gives num = 12. The last byte is zeroed, and the byte before it
-                // keeps its top 4 bits, which yields 255.255.240.0.
-                num = 32 - result;
-                array = IPAddress.Parse("255.255.255.255").GetAddressBytes();
+                // For example, /20 gives hostBits = 12. The last byte is zeroed, and the byte before
+                // it keeps its top 4 bits, which yields 255.255.240.0.
+                hostBits = 32 - prefixLength;
+                maskBytes = IPAddress.Parse("255.255.255.255").GetAddressBytes();
             }
             // The walk runs from the last byte toward the first, clearing at most 8 host bits per
             // byte.
-            int num2 = array.Length - 1;
-            if (num2 >= 0)
+            int index = maskBytes.Length - 1;
+            if (index >= 0)
             {
-                while (num > 0)
+                while (hostBits > 0)
                 {
                     // When 8 or more host bits remain, the whole byte belongs to the host part.
-                    if (num >= 8)
+                    if (hostBits >= 8)
                     {
-                        array[num2] = 0;
+                        maskBytes[index] = 0;
                     }
-                    else if (result > 0)
+                    else if (prefixLength > 0)
                     {
                         // When fewer than 8 host bits remain, the shift keeps the network bits.
                         // The cast drops the overflow, so 255 << 4 = 4080 becomes 240 (0xF0).
-                        array[num2] = (byte)(255 << num);
+                        maskBytes[index] = (byte)(255 << hostBits);
                     }
-                    num -= 8;
-                    num2--;
+                    hostBits -= 8;
+                    index--;
                     // This guard stops the index from going below the first byte. Because the
                     // prefix is checked to be at least 1, the loop runs out of host bits before
                     // that can happen.
-                    if (num2 < 0)
+                    if (index < 0)
                     {
                         break;
                     }
                 }
             }
-            return new IPAddress(array).ToString();
+            return new IPAddress(maskBytes).ToString();
         }
         return mask;
     }
@@ -1664,20 +1639,20 @@ internal partial class Module1
 
     internal static string getExceptionMessage(Exception e)
     {
-        string text = e.Message;
+        string message = e.Message;
         Exception innerException = e.InnerException;
         if (innerException != null)
         {
             do
             {
-                text = $"{text}\r\n{innerException.Message}";
+                message = $"{message}\r\n{innerException.Message}";
                 innerException = innerException.InnerException;
             }
             while (innerException != null);
         }
         // The messages of every inner exception are joined with CRLF, outermost first. Source,
         // type and stack trace are those of the outer exception only.
-        return $"{text}\nIn {e.Source} module \nException type: {e.GetType()}\n{e.StackTrace}\n";
+        return $"{message}\nIn {e.Source} module \nException type: {e.GetType()}\n{e.StackTrace}\n";
     }
 
     /// <summary>
@@ -1691,12 +1666,12 @@ internal partial class Module1
         {
             return "";
         }
-        string text = path.Trim(pathSeparatorChars());
-        if (string.IsNullOrEmpty(text))
+        string trimmedPath = path.Trim(pathSeparatorChars());
+        if (string.IsNullOrEmpty(trimmedPath))
         {
             return siteName;
         }
-        return $"{siteName}/{text}";
+        return $"{siteName}/{trimmedPath}";
     }
 
     internal static string trimDirectoryPath(string path)
@@ -1710,9 +1685,9 @@ internal partial class Module1
     /// </summary>
     internal static string getChildVirtualDirectoryPath(string parentPath, string relativePath)
     {
-        string text = relativePath.Trim(pathSeparatorChars());
-        string text2 = parentPath.Trim(pathSeparatorChars());
-        return $"{text2}/{text}".Trim(pathSeparatorChars());
+        string trimmedRelative = relativePath.Trim(pathSeparatorChars());
+        string trimmedParent = parentPath.Trim(pathSeparatorChars());
+        return $"{trimmedParent}/{trimmedRelative}".Trim(pathSeparatorChars());
     }
 
     /// <summary>
@@ -1723,14 +1698,14 @@ internal partial class Module1
     internal static string getRelativeVirtualDirectoryPath(string parentPath, string fullPath)
     {
         parentPath = normalizeVirtualPath(parentPath);
-        string text = ((parentPath != "/") ? (parentPath + "/") : parentPath);
+        string parentPrefix = ((parentPath != "/") ? (parentPath + "/") : parentPath);
         fullPath = normalizeVirtualPath(fullPath);
-        string text2 = ((fullPath != "/") ? (fullPath + "/") : fullPath);
-        if (!text2.StartsWith(text, ignoreCase: true, null))
+        string fullPrefix = ((fullPath != "/") ? (fullPath + "/") : fullPath);
+        if (!fullPrefix.StartsWith(parentPrefix, ignoreCase: true, null))
         {
             return null;
         }
-        return normalizeVirtualPath(text2.Substring(text.Length));
+        return normalizeVirtualPath(fullPrefix.Substring(parentPrefix.Length));
     }
 
     /// <summary>
@@ -1760,8 +1735,8 @@ internal partial class Module1
     /// </summary>
     internal static string normalizeVirtualPath(string path)
     {
-        string text = path.Trim(pathSeparatorChars());
-        return $"/{text.Replace("\\", "/")}";
+        string trimmedPath = path.Trim(pathSeparatorChars());
+        return $"/{trimmedPath.Replace("\\", "/")}";
     }
 
     internal static string normalizePhysicalPath(string path)
@@ -1783,13 +1758,13 @@ internal partial class Module1
     /// </summary>
     internal static string getVirtualDirectoryNameFromPath(string path)
     {
-        string text = path.Trim(pathSeparatorChars());
-        int num = text.LastIndexOf('/');
-        if (num >= 0)
+        string trimmedPath = path.Trim(pathSeparatorChars());
+        int lastSeparator = trimmedPath.LastIndexOf('/');
+        if (lastSeparator >= 0)
         {
-            return text.Substring(num + 1);
+            return trimmedPath.Substring(lastSeparator + 1);
         }
-        return text;
+        return trimmedPath;
     }
 
     /// <summary>
@@ -1801,24 +1776,24 @@ internal partial class Module1
         {
             return null;
         }
-        string text = path.Trim(pathSeparatorChars());
-        if (text.Length == 0)
+        string trimmedPath = path.Trim(pathSeparatorChars());
+        if (trimmedPath.Length == 0)
         {
             return null;
         }
-        int num = text.LastIndexOf('/');
-        string path2;
-        // num > 0 rather than >= 0 is enough, because leading separators were trimmed, so '/'
-        // can't sit at index 0.
-        if (num > 0)
+        int lastSeparator = trimmedPath.LastIndexOf('/');
+        string parentPath;
+        // lastSeparator > 0 rather than >= 0 is enough, because leading separators were trimmed,
+        // so '/' can't sit at index 0.
+        if (lastSeparator > 0)
         {
-            path2 = text.Substring(0, num);
+            parentPath = trimmedPath.Substring(0, lastSeparator);
         }
         else
         {
-            path2 = string.Empty;
+            parentPath = string.Empty;
         }
-        return normalizeVirtualPath(path2);
+        return normalizeVirtualPath(parentPath);
     }
 
     internal static void copyElementAttributes(ConfigurationElement source, ConfigurationElement destination)
@@ -2160,12 +2135,12 @@ internal partial class Module1
         {
             return false;
         }
-        string text = trimDirectoryPath(relativeVirtualDirectoryPath);
-        if (string.IsNullOrEmpty(text))
+        string trimmedPath = trimDirectoryPath(relativeVirtualDirectoryPath);
+        if (string.IsNullOrEmpty(trimmedPath))
         {
             return false;
         }
-        if (text.Contains("/"))
+        if (trimmedPath.Contains("/"))
         {
             return false;
         }
@@ -2416,13 +2391,13 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static void LoadNativeModule(CrtImplementationDetails.LanguageSupport* reason)
     {
-        bool flag = false;
+        bool refCountTaken = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
             SetHandleString((StringHandle*)reason, "The C++ module failed to load.\n");
             // The increment runs in a finally block, so a thread abort can't separate it from
-            // setting flag. Cleanup then decrements only a count that was actually taken.
+            // setting refCountTaken. Cleanup then decrements only a count that was actually taken.
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
@@ -2430,13 +2405,13 @@ internal partial class Module1
             finally
             {
                 Interlocked.Increment(ref moduleRefCount);
-                flag = true;
+                refCountTaken = true;
             }
             InitializeModule(reason);
         }
         catch (Exception ex)
         {
-            if (flag)
+            if (refCountTaken)
             {
                 ReleaseLoaderLockOnFailure(reason, ex);
             }
@@ -2446,7 +2421,7 @@ internal partial class Module1
         }
         catch
         {
-            if (flag)
+            if (refCountTaken)
             {
                 ReleaseLoaderLockOnFailure(reason, null);
             }
@@ -2569,9 +2544,8 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static int _initatexit_m()
     {
-        bool flag = IncrementAndCheckThreadData();
         int result = 0;
-        if (flag)
+        if (IncrementAndCheckThreadData())
         {
             // 256 bytes hold 32 function pointers of 8 bytes each, which matches exitListSize =
             // 32. The begin pointer is stored encoded, and begin equal to end means the list is
