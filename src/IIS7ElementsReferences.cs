@@ -20,7 +20,7 @@ sealed class DefaultDocumentElement : ConfigurationElement
         }
         set
         {
-            this["value"] = (object)value;
+            this["value"] = value;
         }
     }
 }
@@ -36,7 +36,7 @@ sealed class IsapiFilterElement : ConfigurationElement
         }
         set
         {
-            this["name"] = (object)value;
+            this["name"] = value;
         }
     }
     public string Path
@@ -47,7 +47,7 @@ sealed class IsapiFilterElement : ConfigurationElement
         }
         set
         {
-            this["path"] = (object)value;
+            this["path"] = value;
         }
     }
     public bool Enabled
@@ -63,7 +63,7 @@ sealed class IsapiFilterElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["enabled"] = (object)value;
+            this["enabled"] = value;
         }
     }
     public bool EnableCache
@@ -76,7 +76,7 @@ sealed class IsapiFilterElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["enableCache"] = (object)value;
+            this["enableCache"] = value;
         }
     }
     public string PreCondition
@@ -87,7 +87,7 @@ sealed class IsapiFilterElement : ConfigurationElement
         }
         set
         {
-            this["preCondition"] = (object)value;
+            this["preCondition"] = value;
         }
     }
 }
@@ -108,7 +108,7 @@ sealed class ClientCacheElement : ConfigurationElement
         }
         set
         {
-            this["cacheControlMode"] = (object)value;
+            this["cacheControlMode"] = value;
         }
     }
     /// <summary>
@@ -119,7 +119,7 @@ sealed class ClientCacheElement : ConfigurationElement
     {
         set
         {
-            this["cacheControlMaxAge"] = (object)value;
+            this["cacheControlMaxAge"] = value;
         }
     }
     public string httpExpires
@@ -130,7 +130,7 @@ sealed class ClientCacheElement : ConfigurationElement
         }
         set
         {
-            this["httpExpires"] = (object)value;
+            this["httpExpires"] = value;
         }
     }
 }
@@ -146,7 +146,7 @@ sealed class MimeTypeElement : ConfigurationElement
         }
         set
         {
-            this["fileExtension"] = (object)value;
+            this["fileExtension"] = value;
         }
     }
     public string mimeType
@@ -157,7 +157,7 @@ sealed class MimeTypeElement : ConfigurationElement
         }
         set
         {
-            this["mimeType"] = (object)value;
+            this["mimeType"] = value;
         }
     }
     [return: MarshalAsAttribute(UnmanagedType.U1)]
@@ -165,7 +165,7 @@ sealed class MimeTypeElement : ConfigurationElement
     {
         // Both extension and MIME type must match, case-insensitively. An extension that maps to a
         // different type counts as a different entry.
-        return (int)string.Compare(this.fileExtension, other.fileExtension, true) == 0 && (int)string.Compare(this.mimeType, other.mimeType, true) == 0;
+        return string.Compare(this.fileExtension, other.fileExtension, true) == 0 && string.Compare(this.mimeType, other.mimeType, true) == 0;
     }
 }
 
@@ -185,7 +185,7 @@ sealed class HttpErrorElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("statusCode", (object)value);
+            SetAttributeValue("statusCode", value);
         }
     }
     public int subStatusCode
@@ -196,7 +196,7 @@ sealed class HttpErrorElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("subStatusCode", (object)value);
+            SetAttributeValue("subStatusCode", value);
         }
     }
     public string path
@@ -207,7 +207,7 @@ sealed class HttpErrorElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("path", (object)value);
+            SetAttributeValue("path", value);
         }
     }
     public string prefixLanguageFilePath
@@ -218,7 +218,7 @@ sealed class HttpErrorElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("prefixLanguageFilePath", (object)value);
+            SetAttributeValue("prefixLanguageFilePath", value);
         }
     }
     public HttpErrorResponseMode responseMode
@@ -229,7 +229,7 @@ sealed class HttpErrorElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("responseMode", (object)value);
+            SetAttributeValue("responseMode", value);
         }
     }
     public bool locked
@@ -240,7 +240,7 @@ sealed class HttpErrorElement : ConfigurationElement
             // The lock flag lives in element metadata rather than in an attribute. When no
             // metadata is present the item is treated as unlocked.
             object metadata = GetMetadata("lockItem");
-            if ((object)metadata != null)
+            if (metadata != null)
                 return (bool)metadata;
             else
                 return false;
@@ -249,7 +249,7 @@ sealed class HttpErrorElement : ConfigurationElement
         set
         {
             // Writes the lock flag as metadata on this item only, not as a schema attribute.
-            SetMetadata("lockItem", (object)value);
+            SetMetadata("lockItem", value);
         }
     }
 }
@@ -268,7 +268,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("fullPath", (object)value);
+            SetAttributeValue("fullPath", value);
         }
     }
     public string Arguments
@@ -279,7 +279,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("arguments", (object)value);
+            SetAttributeValue("arguments", value);
         }
     }
     public long MaxInstances
@@ -290,7 +290,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("maxInstances", (object)value);
+            SetAttributeValue("maxInstances", value);
         }
     }
     public long ActivityTimeout
@@ -301,7 +301,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("activityTimeout", (object)value);
+            SetAttributeValue("activityTimeout", value);
         }
     }
     public long IdleTimeout
@@ -312,7 +312,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("idleTimeout", (object)value);
+            SetAttributeValue("idleTimeout", value);
         }
     }
     public long RequestTimeout
@@ -323,7 +323,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("requestTimeout", (object)value);
+            SetAttributeValue("requestTimeout", value);
         }
     }
     public long InstanceMaxRequests
@@ -334,7 +334,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("instanceMaxRequests", (object)value);
+            SetAttributeValue("instanceMaxRequests", value);
         }
     }
     public long QueueLength
@@ -345,7 +345,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("queueLength", (object)value);
+            SetAttributeValue("queueLength", value);
         }
     }
     public long RapidFailsPerMinute
@@ -356,7 +356,7 @@ sealed class FastCgiElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("rapidFailsPerMinute", (object)value);
+            SetAttributeValue("rapidFailsPerMinute", value);
         }
     }
     [return: MarshalAsAttribute(UnmanagedType.U1)]
@@ -364,7 +364,7 @@ sealed class FastCgiElement : ConfigurationElement
     {
         // Matches on executable path and arguments together, both case-insensitively. The same
         // executable with different arguments counts as a different entry.
-        if ((int)string.Compare(this.FullPath, fullPath, true) == 0 && (int)string.Compare(this.Arguments, arguments, true) == 0)
+        if (string.Compare(this.FullPath, fullPath, true) == 0 && string.Compare(this.Arguments, arguments, true) == 0)
             return true;
         else
             return false;
@@ -385,7 +385,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["name"] = (object)value;
+            this["name"] = value;
         }
     }
     public string Path
@@ -396,7 +396,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["path"] = (object)value;
+            this["path"] = value;
         }
     }
     public string Verb
@@ -407,7 +407,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["verb"] = (object)value;
+            this["verb"] = value;
         }
     }
     public string Type
@@ -418,7 +418,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["type"] = (object)value;
+            this["type"] = value;
         }
     }
     public string Modules
@@ -429,7 +429,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["modules"] = (object)value;
+            this["modules"] = value;
         }
     }
     public string ScriptProcessor
@@ -440,7 +440,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["scriptProcessor"] = (object)value;
+            this["scriptProcessor"] = value;
         }
     }
     public string ResourceType
@@ -451,7 +451,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["resourceType"] = (object)value;
+            this["resourceType"] = value;
         }
     }
     public string RequireAccess
@@ -462,7 +462,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["requireAccess"] = (object)value;
+            this["requireAccess"] = value;
         }
     }
     public bool AllowPathInfo
@@ -475,7 +475,7 @@ sealed class HandlerElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["allowPathInfo"] = (object)value;
+            this["allowPathInfo"] = value;
         }
     }
     public string PreCondition
@@ -486,7 +486,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["preCondition"] = (object)value;
+            this["preCondition"] = value;
         }
     }
     public long ResponseBufferLimit
@@ -497,7 +497,7 @@ sealed class HandlerElement : ConfigurationElement
         }
         set
         {
-            this["responseBufferLimit"] = (object)value;
+            this["responseBufferLimit"] = value;
         }
     }
     [return: MarshalAsAttribute(UnmanagedType.U1)]
@@ -508,7 +508,7 @@ sealed class HandlerElement : ConfigurationElement
         // other handler has no type. Both preconditions must also agree on whether they contain
         // the "runtimeVersionv4.0" token, so otherwise identical handlers for different runtimes
         // stay distinct.
-        if (this.Path == handler.Path && this.Type == handler.Type && this.Modules == handler.Modules && (!string.IsNullOrEmpty(handler.Type) || (int)string.Compare(this.ScriptProcessor, handler.ScriptProcessor, true) == 0) && this.PreCondition.Contains("runtimeVersionv4.0") == handler.PreCondition.Contains("runtimeVersionv4.0"))
+        if (this.Path == handler.Path && this.Type == handler.Type && this.Modules == handler.Modules && (!string.IsNullOrEmpty(handler.Type) || string.Compare(this.ScriptProcessor, handler.ScriptProcessor, true) == 0) && this.PreCondition.Contains("runtimeVersionv4.0") == handler.PreCondition.Contains("runtimeVersionv4.0"))
             return true;
         else
             return false;
@@ -546,7 +546,7 @@ sealed class AspLimitsElement : ConfigurationElement
         }
         set
         {
-            this["maxRequestEntityAllowed"] = (object)value;
+            this["maxRequestEntityAllowed"] = value;
         }
     }
     public long BufferingLimit
@@ -557,7 +557,7 @@ sealed class AspLimitsElement : ConfigurationElement
         }
         set
         {
-            this["bufferingLimit"] = (object)value;
+            this["bufferingLimit"] = value;
         }
     }
     /// <summary>
@@ -569,7 +569,7 @@ sealed class AspLimitsElement : ConfigurationElement
     {
         // Looked up by name. A null result means no such attribute, and nothing is deleted.
         ConfigurationAttribute attribute = this.GetAttribute("maxRequestEntityAllowed");
-        if ((object)attribute != null)
+        if (attribute != null)
             attribute.Delete();
     }
     /// <summary>
@@ -578,7 +578,7 @@ sealed class AspLimitsElement : ConfigurationElement
     public void removeBufferingLimit()
     {
         ConfigurationAttribute attribute = this.GetAttribute("bufferingLimit");
-        if ((object)attribute != null)
+        if (attribute != null)
             attribute.Delete();
     }
 }
@@ -594,7 +594,7 @@ sealed class IsapiCgiRestrictionElement : ConfigurationElement
         }
         set
         {
-            this["path"] = (object)value;
+            this["path"] = value;
         }
     }
     public bool Allowed
@@ -607,7 +607,7 @@ sealed class IsapiCgiRestrictionElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["allowed"] = (object)value;
+            this["allowed"] = value;
         }
     }
     public string GroupId
@@ -618,7 +618,7 @@ sealed class IsapiCgiRestrictionElement : ConfigurationElement
         }
         set
         {
-            this["groupId"] = (object)value;
+            this["groupId"] = value;
         }
     }
     public string Description
@@ -629,7 +629,7 @@ sealed class IsapiCgiRestrictionElement : ConfigurationElement
         }
         set
         {
-            this["description"] = (object)value;
+            this["description"] = value;
         }
     }
 }
@@ -645,7 +645,7 @@ sealed class IpSecurityRestrictionElement : ConfigurationElement
         }
         set
         {
-            this["ipAddress"] = (object)value;
+            this["ipAddress"] = value;
         }
     }
     public string SubnetMask
@@ -656,7 +656,7 @@ sealed class IpSecurityRestrictionElement : ConfigurationElement
         }
         set
         {
-            this["subnetMask"] = (object)value;
+            this["subnetMask"] = value;
         }
     }
     public string DomainName
@@ -667,7 +667,7 @@ sealed class IpSecurityRestrictionElement : ConfigurationElement
         }
         set
         {
-            this["domainName"] = (object)value;
+            this["domainName"] = value;
         }
     }
     public bool Allowed
@@ -680,7 +680,7 @@ sealed class IpSecurityRestrictionElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["allowed"] = (object)value;
+            this["allowed"] = value;
         }
     }
 }
@@ -698,7 +698,7 @@ sealed class DenyByConcurrentRequestsElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["enabled"] = (object)value;
+            this["enabled"] = value;
         }
     }
     public long MaxConcurrentRequests
@@ -709,7 +709,7 @@ sealed class DenyByConcurrentRequestsElement : ConfigurationElement
         }
         set
         {
-            this["maxConcurrentRequests"] = (object)value;
+            this["maxConcurrentRequests"] = value;
         }
     }
 }
@@ -727,7 +727,7 @@ sealed class DenyByRequestRateElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["enabled"] = (object)value;
+            this["enabled"] = value;
         }
     }
     public long MaxRequests
@@ -738,7 +738,7 @@ sealed class DenyByRequestRateElement : ConfigurationElement
         }
         set
         {
-            this["maxRequests"] = (object)value;
+            this["maxRequests"] = value;
         }
     }
     public long RequestIntervalInMilliseconds
@@ -749,7 +749,7 @@ sealed class DenyByRequestRateElement : ConfigurationElement
         }
         set
         {
-            this["requestIntervalInMilliseconds"] = (object)value;
+            this["requestIntervalInMilliseconds"] = value;
         }
     }
 }
@@ -765,7 +765,7 @@ sealed class CustomHeaderElement : ConfigurationElement
         }
         set
         {
-            this["name"] = (object)value;
+            this["name"] = value;
         }
     }
     public string Value
@@ -776,7 +776,7 @@ sealed class CustomHeaderElement : ConfigurationElement
         }
         set
         {
-            this["value"] = (object)value;
+            this["value"] = value;
         }
     }
 }
@@ -792,7 +792,7 @@ sealed class HeaderLimitElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("header", (object)value);
+            SetAttributeValue("header", value);
         }
     }
     public long SizeLimit
@@ -803,7 +803,7 @@ sealed class HeaderLimitElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("sizeLimit", (object)value);
+            SetAttributeValue("sizeLimit", value);
         }
     }
 }
@@ -823,7 +823,7 @@ sealed class RequestLimitsElement : ConfigurationElement
         }
         set
         {
-            this["maxAllowedContentLength"] = (object)value;
+            this["maxAllowedContentLength"] = value;
         }
     }
     public HeaderLimitsCollection HeaderLimits
@@ -850,7 +850,7 @@ sealed class ModuleElement : ConfigurationElement
         }
         set
         {
-            this["name"] = (object)value;
+            this["name"] = value;
         }
     }
     public string Type
@@ -861,7 +861,7 @@ sealed class ModuleElement : ConfigurationElement
         }
         set
         {
-            this["type"] = (object)value;
+            this["type"] = value;
         }
     }
     public string PreCondition
@@ -872,7 +872,7 @@ sealed class ModuleElement : ConfigurationElement
         }
         set
         {
-            this["preCondition"] = (object)value;
+            this["preCondition"] = value;
         }
     }
 }
@@ -888,7 +888,7 @@ sealed class AuthorizationRuleScopeAccountElement : ConfigurationElement
         }
         set
         {
-            this["name"] = (object)value;
+            this["name"] = value;
         }
     }
     public bool IsRole
@@ -901,7 +901,7 @@ sealed class AuthorizationRuleScopeAccountElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["isRole"] = (object)value;
+            this["isRole"] = value;
         }
     }
 }
@@ -921,7 +921,7 @@ sealed class AuthorizationRuleScopeElement : ConfigurationElement
         }
         set
         {
-            this["path"] = (object)value;
+            this["path"] = value;
         }
     }
     public AuthorizationRuleScopeAccountCollection Accounts
@@ -942,7 +942,7 @@ sealed class AuthorizationRuleScopeElement : ConfigurationElement
         // compared case-insensitively. Because scope.Length is below Path.Length, scope.Length + 1
         // never runs past the path. For example, scope "/site" matches "/Site/app" but not
         // "/siteX" or "/site" itself.
-        if (scope.Length < this.Path.Length && (int)string.Compare(this.Path.Substring(0, scope.Length + 1), scope + "/", true) == 0)
+        if (scope.Length < this.Path.Length && string.Compare(this.Path.Substring(0, scope.Length + 1), scope + "/", true) == 0)
             return true;
         else
             return false;
@@ -972,7 +972,7 @@ sealed class ManagementDelegationUserElement : ConfigurationElement
         }
         set
         {
-            this["name"] = (object)value;
+            this["name"] = value;
         }
     }
     public bool IsRole
@@ -985,7 +985,7 @@ sealed class ManagementDelegationUserElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["isRole"] = (object)value;
+            this["isRole"] = value;
         }
     }
     public PermissionAccessType AccessType
@@ -996,7 +996,7 @@ sealed class ManagementDelegationUserElement : ConfigurationElement
         }
         set
         {
-            this["accessType"] = (object)value;
+            this["accessType"] = value;
         }
     }
 }
@@ -1018,7 +1018,7 @@ sealed class ManagementDelegationRuleElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            this["enabled"] = (object)value;
+            this["enabled"] = value;
         }
     }
     public string Providers
@@ -1029,7 +1029,7 @@ sealed class ManagementDelegationRuleElement : ConfigurationElement
         }
         set
         {
-            this["providers"] = (object)value;
+            this["providers"] = value;
         }
     }
     public string Actions
@@ -1040,7 +1040,7 @@ sealed class ManagementDelegationRuleElement : ConfigurationElement
         }
         set
         {
-            this["actions"] = (object)value;
+            this["actions"] = value;
         }
     }
     public string Path
@@ -1051,7 +1051,7 @@ sealed class ManagementDelegationRuleElement : ConfigurationElement
         }
         set
         {
-            this["path"] = (object)value;
+            this["path"] = value;
         }
     }
     public DelegationRulePathType PathType
@@ -1062,7 +1062,7 @@ sealed class ManagementDelegationRuleElement : ConfigurationElement
         }
         set
         {
-            this["pathType"] = (object)value;
+            this["pathType"] = value;
         }
     }
     public ManagementDelegationUserCollection Users
@@ -1089,7 +1089,7 @@ sealed class RewriteAllowedServerVariablesElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("name", (object)value);
+            SetAttributeValue("name", value);
         }
     }
 }
@@ -1105,7 +1105,7 @@ sealed class RewriteRuleMatchElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("url", (object)value);
+            SetAttributeValue("url", value);
         }
     }
     public bool IgnoreCase
@@ -1118,7 +1118,7 @@ sealed class RewriteRuleMatchElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("ignoreCase", (object)value);
+            SetAttributeValue("ignoreCase", value);
         }
     }
     public bool Negate
@@ -1131,7 +1131,7 @@ sealed class RewriteRuleMatchElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("negate", (object)value);
+            SetAttributeValue("negate", value);
         }
     }
 }
@@ -1147,7 +1147,7 @@ sealed class RewriteRuleConditionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("input", (object)value);
+            SetAttributeValue("input", value);
         }
     }
     public RewriteRuleConditionMatchType MatchType
@@ -1158,7 +1158,7 @@ sealed class RewriteRuleConditionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("matchType", (object)value);
+            SetAttributeValue("matchType", value);
         }
     }
     public string Pattern
@@ -1169,7 +1169,7 @@ sealed class RewriteRuleConditionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("pattern", (object)value);
+            SetAttributeValue("pattern", value);
         }
     }
     public bool IgnoreCase
@@ -1182,7 +1182,7 @@ sealed class RewriteRuleConditionElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("ignoreCase", (object)value);
+            SetAttributeValue("ignoreCase", value);
         }
     }
     public bool Negate
@@ -1195,7 +1195,7 @@ sealed class RewriteRuleConditionElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("negate", (object)value);
+            SetAttributeValue("negate", value);
         }
     }
 }
@@ -1211,7 +1211,7 @@ sealed class RewriteRuleServerVariableElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("name", (object)value);
+            SetAttributeValue("name", value);
         }
     }
     public string Value
@@ -1222,7 +1222,7 @@ sealed class RewriteRuleServerVariableElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("value", (object)value);
+            SetAttributeValue("value", value);
         }
     }
     public bool Replace
@@ -1235,7 +1235,7 @@ sealed class RewriteRuleServerVariableElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("replace", (object)value);
+            SetAttributeValue("replace", value);
         }
     }
 }
@@ -1254,7 +1254,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("type", (object)value);
+            SetAttributeValue("type", value);
         }
     }
     public string Url
@@ -1265,7 +1265,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("url", (object)value);
+            SetAttributeValue("url", value);
         }
     }
     public bool AppendQueryString
@@ -1278,7 +1278,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("appendQueryString", (object)value);
+            SetAttributeValue("appendQueryString", value);
         }
     }
     public bool LogRewrittenUrl
@@ -1291,7 +1291,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("logRewrittenUrl", (object)value);
+            SetAttributeValue("logRewrittenUrl", value);
         }
     }
     public RewriteRuleActionRedirectType RedirectType
@@ -1302,7 +1302,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("redirectType", (object)value);
+            SetAttributeValue("redirectType", value);
         }
     }
     public uint StatusCode
@@ -1315,7 +1315,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("statusCode", (object)value);
+            SetAttributeValue("statusCode", value);
         }
     }
     public uint SubStatusCode
@@ -1326,7 +1326,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("subStatusCode", (object)value);
+            SetAttributeValue("subStatusCode", value);
         }
     }
     public string StatusReason
@@ -1337,7 +1337,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("statusReason", (object)value);
+            SetAttributeValue("statusReason", value);
         }
     }
     public string StatusDescription
@@ -1348,7 +1348,7 @@ sealed class RewriteRuleActionElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("statusDescription", (object)value);
+            SetAttributeValue("statusDescription", value);
         }
     }
 }
@@ -1372,7 +1372,7 @@ sealed class RewriteRuleElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("name", (object)value);
+            SetAttributeValue("name", value);
         }
     }
     public bool Enabled
@@ -1385,7 +1385,7 @@ sealed class RewriteRuleElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("enabled", (object)value);
+            SetAttributeValue("enabled", value);
         }
     }
     public RewriteRulePatternSyntax PatternSyntax
@@ -1396,7 +1396,7 @@ sealed class RewriteRuleElement : ConfigurationElement
         }
         set
         {
-            SetAttributeValue("patternSyntax", (object)value);
+            SetAttributeValue("patternSyntax", value);
         }
     }
     public bool StopProcessing
@@ -1409,7 +1409,7 @@ sealed class RewriteRuleElement : ConfigurationElement
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set
         {
-            SetAttributeValue("stopProcessing", (object)value);
+            SetAttributeValue("stopProcessing", value);
         }
     }
     public RewriteRuleMatchElement Match

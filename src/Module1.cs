@@ -405,7 +405,7 @@ internal partial class Module1
 
     internal unsafe static void FreeAxNode(std.ay* e, std.ax* _Pnode)
     {
-        delete((void*)_Pnode);
+        delete(_Pnode);
     }
 
     internal unsafe static std.bb* ConstructBb(std.bb* e, std.ax* _Pnode, std.ba* _Plist)
@@ -1937,7 +1937,7 @@ internal partial class Module1
 
     internal unsafe static void DisposeKk(std.StreamCursor* e, std.ParseState* _Pnode)
     {
-        delete((void*)_Pnode);
+        delete(_Pnode);
     }
 
     internal unsafe static void ReleaseIis8ApplicationPools(IIS8ApplicationPools.Enum* e)
@@ -2222,7 +2222,7 @@ internal partial class Module1
     internal unsafe static int KeepAliveCookie(void* cookie)
     {
         // Keeps a boxed value alive through this point. The cookie itself is not read.
-        GC.KeepAlive((object)int.MaxValue);
+        GC.KeepAlive(int.MaxValue);
         return 0;
     }
 

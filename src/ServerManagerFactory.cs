@@ -20,7 +20,7 @@ using System.Xml;
                 string key = "ApplicationPoolDefaults";
                 if (!m_objectMap.ContainsKey(key))
                 {
-                    m_objectMap[key] = (ApplicationPoolDefaults)this.getManager().ApplicationPoolDefaults;
+                    m_objectMap[key] = this.getManager().ApplicationPoolDefaults;
                 }
                 return (ApplicationPoolDefaults)m_objectMap[key];
             }
@@ -30,7 +30,7 @@ using System.Xml;
                 string key = "ApplicationPoolCollection";
                 if (!m_objectMap.ContainsKey(key))
                 {
-                    m_objectMap[key] = (ApplicationPoolCollection)this.getManager().ApplicationPools;
+                    m_objectMap[key] = this.getManager().ApplicationPools;
                 }
                 return (ApplicationPoolCollection)m_objectMap[key];
             }
@@ -46,7 +46,7 @@ using System.Xml;
                 {
                     ApplicationPool appPool = getApplicationPools()[name];
                     if (appPool == null) return appPool;
-                    m_objectMap[key] = (ApplicationPool)appPool;
+                    m_objectMap[key] = appPool;
                 }
                 return (ApplicationPool)m_objectMap[key];
             }
@@ -68,7 +68,7 @@ using System.Xml;
                 string key = "Sites";
                 if (!m_objectMap.ContainsKey(key))
                 {
-                    m_objectMap[key] = (SiteCollection)this.getManager().Sites;
+                    m_objectMap[key] = this.getManager().Sites;
                 }
                 return (SiteCollection)m_objectMap[key];
             }
@@ -83,7 +83,7 @@ using System.Xml;
                 {
                     Site site = getSites()[name];
                     if (site == null) return site;
-                    m_objectMap[key] = (Site)site;
+                    m_objectMap[key] = site;
                 }
                 return (Site)m_objectMap[key];
             }
@@ -598,12 +598,12 @@ using System.Xml;
             /// </summary>
             public FtpAuthorizationCollection getFtpAuthorizationCollection(string name)
             {
-                return (FtpAuthorizationCollection)((ConfigurationElement)this.getManager().GetApplicationHostConfiguration().GetSection("system.ftpServer/security/authorization", name)).GetCollection(typeof(FtpAuthorizationCollection));
+                return (FtpAuthorizationCollection)this.getManager().GetApplicationHostConfiguration().GetSection("system.ftpServer/security/authorization", name).GetCollection(typeof(FtpAuthorizationCollection));
             }
 
             public FtpSessionsCollection getFtpSessionCollection(Site el)
             {
-                return (FtpSessionsCollection)((ConfigurationElement)el).GetChildElement("ftpServer").GetChildElement("sessions").GetCollection(typeof(FtpSessionsCollection));
+                return (FtpSessionsCollection)el.GetChildElement("ftpServer").GetChildElement("sessions").GetCollection(typeof(FtpSessionsCollection));
             }
 
             public BasicAuthenticationElement getFtpGlobalBasicAuthenticationElement()
@@ -619,32 +619,32 @@ using System.Xml;
 
             public UserIsolationElement getUserIsolationElement(Site el)
             {
-                return (UserIsolationElement)((ConfigurationElement)el).GetChildElement("ftpServer").GetChildElement("userIsolation", typeof(UserIsolationElement));
+                return (UserIsolationElement)el.GetChildElement("ftpServer").GetChildElement("userIsolation", typeof(UserIsolationElement));
             }
 
             public FtpSslElement getFtpSslElement(Site el)
             {
-                return (FtpSslElement)((ConfigurationElement)el).GetChildElement("ftpServer").GetChildElement("security").GetChildElement("ssl", typeof(FtpSslElement));
+                return (FtpSslElement)el.GetChildElement("ftpServer").GetChildElement("security").GetChildElement("ssl", typeof(FtpSslElement));
             }
 
             public FtpLogFileElement getFtpLogFileElement(Site el)
             {
-                return (FtpLogFileElement)((ConfigurationElement)el).GetChildElement("ftpServer").GetChildElement("logfile", typeof(FtpLogFileElement));
+                return (FtpLogFileElement)el.GetChildElement("ftpServer").GetChildElement("logfile", typeof(FtpLogFileElement));
             }
 
             public FtpServerElement getFtpServerElement(Site el)
             {
-                return (FtpServerElement)((ConfigurationElement)el).GetChildElement("ftpServer", typeof(FtpServerElement));
+                return (FtpServerElement)el.GetChildElement("ftpServer", typeof(FtpServerElement));
             }
 
             public FtpConnectionsElement getFtpConnectionsElement(Site el)
             {
-                return (FtpConnectionsElement)((ConfigurationElement)el).GetChildElement("ftpServer").GetChildElement("connections", typeof(FtpConnectionsElement));
+                return (FtpConnectionsElement)el.GetChildElement("ftpServer").GetChildElement("connections", typeof(FtpConnectionsElement));
             }
 
             public FtpMessagesElement getFtpMessageElement(Site el)
             {
-                return (FtpMessagesElement)((ConfigurationElement)el).GetChildElement("ftpServer").GetChildElement("messages", typeof(FtpMessagesElement));
+                return (FtpMessagesElement)el.GetChildElement("ftpServer").GetChildElement("messages", typeof(FtpMessagesElement));
             }
 
             public FtpCachingSection getFtpCachingSection()
@@ -883,10 +883,9 @@ using System.Xml;
                 if (m_manager != null)
                 {
                     Module1.logmsg("ServerManagerFactory::invalidate()");
-                    IDisposable disposable = m_manager as IDisposable;
-                    if (disposable != null)
+                    if (m_manager != null)
                     {
-                        disposable.Dispose();
+                        m_manager.Dispose();
                     }
                     m_manager = null;
                     // The mutex is released together with the manager, because getManager takes it
@@ -975,7 +974,7 @@ using System.Xml;
                         throw new Exception("Unable to find section: " + sectionPath + " for location: " + location);
                     }
 
-                    m_objectMap[key] = (ConfigurationElement)cs;
+                    m_objectMap[key] = cs;
                 }
 
                 return m_objectMap[key];
@@ -997,7 +996,7 @@ using System.Xml;
                     {
                         throw new Exception("Unable to find section: " + sectionPath + " for location: " + location + " of site: "+ siteName + " with virtual path: "+ virtualPath);
                     }
-                    m_objectMap[key] = (ConfigurationElement)cs;
+                    m_objectMap[key] = cs;
                 
                 }
 
@@ -1017,7 +1016,7 @@ using System.Xml;
                         throw new Exception("Unable to find global section:" + sectionPath);
                     }
 
-                    m_objectMap[key] = (ConfigurationElement)cs;
+                    m_objectMap[key] = cs;
 
                 }
 
@@ -1041,7 +1040,7 @@ using System.Xml;
                         throw new Exception("Unable to find administration global section:" + sectionPath);
                     }
 
-                    m_objectMap[key] = (ConfigurationElement)cs;
+                    m_objectMap[key] = cs;
 
                 }
 
@@ -1076,10 +1075,9 @@ using System.Xml;
 
                     catch (Exception)
                     {
-                        IDisposable disposable = m_exclusiveTask as IDisposable;
-                        if (disposable != null)
+                        if (m_exclusiveTask != null)
                         {
-                            disposable.Dispose();
+                            m_exclusiveTask.Dispose();
                         }
                         m_exclusiveTask = null;
                         throw;
@@ -1105,10 +1103,9 @@ using System.Xml;
                         Module1.logmsg(String.Format("Unable to release exclusive task mutex: {0}", ex.Message));
                     }
                     
-                    IDisposable disposable = m_exclusiveTask as IDisposable;
-                    if (disposable != null)
+                    if (m_exclusiveTask != null)
                     {
-                        disposable.Dispose();
+                        m_exclusiveTask.Dispose();
                     }
                     m_exclusiveTask = null;
                 }
