@@ -656,8 +656,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsSniBinding(IIS85ServerManager* e, Binding binding)
     {
-        // Bit 1 of SslFlags marks the binding as using SNI.
-        return ((int)binding.SslFlags & 1) != 0;
+        return (binding.SslFlags & SslFlags.Sni) != 0;
     }
 
     internal unsafe static void ReleaseIis8VirtualDirs(IIS8VirtualDirs.Enum* e)
@@ -1948,14 +1947,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsSniBinding(IIS8ServerManager* e, Binding binding)
     {
-        // Bit 1 of SslFlags marks the binding as using SNI.
-        return ((int)binding.SslFlags & 1) != 0;
+        return (binding.SslFlags & SslFlags.Sni) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsSniBinding(IIS8WebSite* e, Binding binding)
     {
-        return ((int)binding.SslFlags & 1) != 0;
+        return (binding.SslFlags & SslFlags.Sni) != 0;
     }
 
     internal unsafe static std.kq* ConstructKq(std.kq* e, std.ko* _Pnode, std.kp* _Plist)
