@@ -12,15 +12,15 @@ using System.Security;
 /// </summary>
 internal partial class Module1
 {
-    [DllImport("TidyStdString", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("TidyString", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void TidyStdString(std.y* p0, [MarshalAs(UnmanagedType.U1)] bool p1, ulong p2);
+    internal static extern unsafe void TidyString(std.y* p0, [MarshalAs(UnmanagedType.U1)] bool p1, ulong p2);
 
-    [DllImport("TidyStdXString", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("TidyString", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void TidyStdXString(std.x* p0, [MarshalAs(UnmanagedType.U1)] bool p1, ulong p2);
+    internal static extern unsafe void TidyString(std.x* p0, [MarshalAs(UnmanagedType.U1)] bool p1, ulong p2);
 
     [DllImport("AssignStdStringCopy", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -32,30 +32,30 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe std.y* AssignStdStringRange(std.y* p0, std.y* p1, ulong p2, ulong p3);
 
-    [DllImport("DestroyStdDzString", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("DestroyBlock", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyStdDzString(std.NativeLongBlock24C* p0);
+    internal static extern unsafe void DestroyBlock(std.NativeLongBlock24C* p0);
 
-    [DllImport("DestroyStdGa", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("DestroyBlock", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyStdGa(std.NativeLongBlock24D* p0);
+    internal static extern unsafe void DestroyBlock(std.NativeLongBlock24D* p0);
 
-    [DllImport("DestroyNativeLongBlock24E", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("DestroyBlock", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyNativeLongBlock24E(std.NativeLongBlock24E* p0);
+    internal static extern unsafe void DestroyBlock(std.NativeLongBlock24E* p0);
 
-    [DllImport("DeallocateStdEv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("Deallocate", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DeallocateStdEv(std.ev* p0, ulong p1);
+    internal static extern unsafe void Deallocate(std.ev* p0, ulong p1);
 
-    [DllImport("DeallocateStdEw", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("Deallocate", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DeallocateStdEw(std.ew* p0, ulong p1);
+    internal static extern unsafe void Deallocate(std.ew* p0, ulong p1);
 
     [DllImport("DestroyIis7HttpError", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]

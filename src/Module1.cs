@@ -347,13 +347,13 @@ internal partial class Module1
         DestroyIis7HttpError((IIS7HttpError*)e);
     }
 
-    internal unsafe static void ReleaseStdXString(std.x* e)
+    internal unsafe static void ReleaseString(std.x* e)
     {
-        TidyStdXString(e, true, 0uL);
+        TidyString(e, true, 0uL);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsSameHandleValue(std.r* e, std.r* _Right)
+    internal unsafe static bool IsSameValue(std.r* e, std.r* _Right)
     {
         if (*(long*)e != *(long*)_Right)
         {
@@ -403,26 +403,26 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void FreeAxNode(std.ay* e, std.ax* _Pnode)
+    internal unsafe static void FreeNode(std.ay* e, std.ax* _Pnode)
     {
         delete(_Pnode);
     }
 
-    internal unsafe static std.bb* ConstructBb(std.bb* e, std.ax* _Pnode, std.ba* _Plist)
+    internal unsafe static std.bb* ConstructIterator(std.bb* e, std.ax* _Pnode, std.ba* _Plist)
     {
         *(long*)e = (long)_Pnode;
         return e;
     }
 
-    internal unsafe static void DisposeAt(std.at* e, char** _Ptr)
+    internal unsafe static void DestroyElement(std.at* e, char** _Ptr)
     {
     }
 
-    internal unsafe static void DisposeAz(std.az* e, std.ax** _Ptr)
+    internal unsafe static void DestroyElement(std.az* e, std.ax** _Ptr)
     {
     }
 
-    internal unsafe static std.ax* AllocateAx(ulong _Count, std.ax* unused)
+    internal unsafe static std.ax* AllocateNodes(ulong _Count, std.ax* unused)
     {
         // A zero count allocates nothing and returns null without reporting a failure. Callers
         // must treat null as valid when they asked for zero elements.
@@ -458,14 +458,14 @@ internal partial class Module1
         GetIis7HttpErrorsSection((IIS7HttpErrors*)e).AllowAbsolutePathsWhenDelegated = value;
     }
 
-    internal unsafe static void ReleaseStdYString(std.y* e)
+    internal unsafe static void ReleaseString(std.y* e)
     {
-        TidyStdString(e, true, 0uL);
+        TidyString(e, true, 0uL);
     }
 
-    internal unsafe static void ReleaseStdDzString(std.NativeLongBlock24C* e)
+    internal unsafe static void ReleaseBlock(std.NativeLongBlock24C* e)
     {
-        DestroyStdDzString(e);
+        DestroyBlock(e);
     }
 
     internal unsafe static void ReleaseIis75IpSecurity(IIS75IpSecurity* e)
@@ -494,21 +494,21 @@ internal partial class Module1
         DestroyVirtualDir((IISVirtualDir*)e);
     }
 
-    internal unsafe static void ReleaseStdEr(std.NativeLongHolder7* e)
+    internal unsafe static void ReleaseAllocation(std.NativeLongHolder7* e)
     {
         ulong @value = (ulong)(*(long*)e);
         if (@value != 0uL)
         {
-            DeallocateStdEv((std.ev*)e, @value);
+            Deallocate((std.ev*)e, @value);
         }
     }
 
-    internal unsafe static void ReleaseStdEt(std.NativeLongHolder6* e)
+    internal unsafe static void ReleaseAllocation(std.NativeLongHolder6* e)
     {
         ulong @value = (ulong)(*(long*)e);
         if (@value != 0uL)
         {
-            DeallocateStdEw((std.ew*)e, @value);
+            Deallocate((std.ew*)e, @value);
         }
     }
 
@@ -576,9 +576,9 @@ internal partial class Module1
         return (IEnumerator<string>)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
-    internal unsafe static void ReleaseStdGa(std.NativeLongBlock24D* e)
+    internal unsafe static void ReleaseBlock(std.NativeLongBlock24D* e)
     {
-        DestroyStdGa(e);
+        DestroyBlock(e);
     }
 
     /// <summary>
@@ -610,29 +610,29 @@ internal partial class Module1
     {
         if (e != s)
         {
-            TidyStdString(e, true, 0uL);
+            TidyString(e, true, 0uL);
             AssignStdStringCopy(e, s);
         }
         return e;
     }
 
-    internal unsafe static void FreeGi(std.TaskQueue* e)
+    internal unsafe static void FreeHeldPointer(std.TaskQueue* e)
     {
         delete((void*)*(long*)e);
     }
 
-    internal unsafe static std.ReadCounter* ConstructGf(std.ReadCounter* e, std.LocaleContext* _Pnode, std.ErrorState* _Plist)
+    internal unsafe static std.ReadCounter* ConstructIterator(std.ReadCounter* e, std.LocaleContext* _Pnode, std.ErrorState* _Plist)
     {
         *(long*)e = (long)_Pnode;
         return e;
     }
 
-    internal unsafe static void FreeGz(std.StringPool* e)
+    internal unsafe static void FreeHeldPointer(std.StringPool* e)
     {
         delete((void*)*(long*)e);
     }
 
-    internal unsafe static std.RefCounter* ConstructRefCounter(std.RefCounter* e, std.WriteBarrier* _Pnode, std.CompareKey* _Plist)
+    internal unsafe static std.RefCounter* ConstructIterator(std.RefCounter* e, std.WriteBarrier* _Pnode, std.CompareKey* _Plist)
     {
         *(long*)e = (long)_Pnode;
         return e;
@@ -1521,14 +1521,14 @@ internal partial class Module1
         delete((void*)*(long*)e);
     }
 
-    internal unsafe static std.il* CopyPointerValueIc(std.ic* e, std.il* result)
+    internal unsafe static std.il* CopyPointerValue(std.ic* e, std.il* result)
     {
         *(long*)result = *(long*)e;
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsSameValueIa(std.ia* e, std.ia* _Right)
+    internal unsafe static bool IsSameValue(std.ia* e, std.ia* _Right)
     {
         if (*(long*)e != *(long*)_Right)
         {
@@ -1537,17 +1537,17 @@ internal partial class Module1
         return true;
     }
 
-    internal unsafe static std.ir* ConstructIr(std.ir* e, std.im* _Pnode, std.iq* _Plist)
+    internal unsafe static std.ir* ConstructIterator(std.ir* e, std.im* _Pnode, std.iq* _Plist)
     {
         *(long*)e = (long)_Pnode;
         return e;
     }
 
-    internal unsafe static void DisposeIt(std.it* e, std.im** _Ptr)
+    internal unsafe static void DestroyElement(std.it* e, std.im** _Ptr)
     {
     }
 
-    internal unsafe static std.im* AllocateIm(ulong _Count, std.im* unused)
+    internal unsafe static std.im* AllocateNodes(ulong _Count, std.im* unused)
     {
         void* memory = (void*)0;
         if (_Count != 0uL)
@@ -1582,14 +1582,14 @@ internal partial class Module1
         return e;
     }
 
-    internal unsafe static std.jb* CopyPointerValueIz(std.FormatSpec* e, std.jb* result)
+    internal unsafe static std.jb* CopyPointerValue(std.FormatSpec* e, std.jb* result)
     {
         *(long*)result = *(long*)e;
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsSameValueIy(std.iy* e, std.iy* _Right)
+    internal unsafe static bool IsSameValue(std.iy* e, std.iy* _Right)
     {
         if (*(long*)e != *(long*)_Right)
         {
@@ -1598,17 +1598,17 @@ internal partial class Module1
         return true;
     }
 
-    internal unsafe static std.jf* ConstructJf(std.jf* e, std.jc* _Pnode, std.ji* _Plist)
+    internal unsafe static std.jf* ConstructIterator(std.jf* e, std.jc* _Pnode, std.ji* _Plist)
     {
         *(long*)e = (long)_Pnode;
         return e;
     }
 
-    internal unsafe static void DisposeJh(std.jh* e, std.jc** _Ptr)
+    internal unsafe static void DestroyElement(std.jh* e, std.jc** _Ptr)
     {
     }
 
-    internal unsafe static std.jc* AllocateJc(ulong _Count, std.jc* unused)
+    internal unsafe static std.jc* AllocateNodes(ulong _Count, std.jc* unused)
     {
         void* memory = (void*)0;
         if (_Count != 0uL)
@@ -1896,7 +1896,7 @@ internal partial class Module1
         DestroyVirtualDirsEnum((IISVirtualDirs.Enum*)e);
     }
 
-    internal unsafe static std.TimeSpanValue* CopyPointerValueKa(std.jz* e, std.TimeSpanValue* result)
+    internal unsafe static std.TimeSpanValue* CopyPointerValue(std.jz* e, std.TimeSpanValue* result)
     {
         *(long*)result = *(long*)e;
         return result;
@@ -1924,17 +1924,17 @@ internal partial class Module1
     {
     }
 
-    internal unsafe static void ReleaseAb(std.NativeLongBlock24E* e)
+    internal unsafe static void ReleaseBlock(std.NativeLongBlock24E* e)
     {
-        DestroyNativeLongBlock24E(e);
+        DestroyBlock(e);
     }
 
-    internal unsafe static void FreeKh(std.PathCache* e)
+    internal unsafe static void FreeHeldPointer(std.PathCache* e)
     {
         delete((void*)*(long*)e);
     }
 
-    internal unsafe static void DisposeKk(std.StreamCursor* e, std.ParseState* _Pnode)
+    internal unsafe static void FreeNode(std.StreamCursor* e, std.ParseState* _Pnode)
     {
         delete(_Pnode);
     }
@@ -1956,7 +1956,7 @@ internal partial class Module1
         return (binding.SslFlags & SslFlags.Sni) != 0;
     }
 
-    internal unsafe static std.kq* ConstructKq(std.kq* e, std.ko* _Pnode, std.kp* _Plist)
+    internal unsafe static std.kq* ConstructIterator(std.kq* e, std.ko* _Pnode, std.kp* _Plist)
     {
         *(long*)e = (long)_Pnode;
         return e;
@@ -2067,39 +2067,39 @@ internal partial class Module1
         return e;
     }
 
-    internal unsafe static void ReleaseBk(std.bk* e)
+    internal unsafe static void ReleaseString(std.bk* e)
     {
-        TidyStdString((std.y*)e, true, 0uL);
+        TidyString((std.y*)e, true, 0uL);
     }
 
-    internal unsafe static void FreeAp(std.ap* e)
-    {
-        delete((void*)*(long*)e);
-    }
-
-    internal unsafe static void FreeJd(std.jd* e)
+    internal unsafe static void FreeHeldPointer(std.ap* e)
     {
         delete((void*)*(long*)e);
     }
 
-    internal unsafe static std.DateCache* CopyPointerValueKx(std.kx* e, std.DateCache* result)
+    internal unsafe static void FreeHeldPointer(std.jd* e)
+    {
+        delete((void*)*(long*)e);
+    }
+
+    internal unsafe static std.DateCache* CopyPointerValue(std.kx* e, std.DateCache* result)
     {
         *(long*)result = *(long*)e;
         return result;
     }
 
-    internal unsafe static std.bl* ConstructBl(std.bl* e, std.bg* _Pnode, std.bi* _Plist)
+    internal unsafe static std.bl* ConstructIterator(std.bl* e, std.bg* _Pnode, std.bi* _Plist)
     {
         *(long*)e = (long)_Pnode;
         return e;
     }
 
-    internal unsafe static std.bg* AllocateBg(ulong _Count, std.bg* unused)
+    internal unsafe static std.bg* AllocateNodes(ulong _Count, std.bg* unused)
     {
         void* memory = (void*)0;
         if (_Count != 0uL)
         {
-            // This is the same overflow guard for 72-byte elements as AllocateIm uses.
+            // This is the same overflow guard for 72-byte elements as the std.im overload uses.
             if (256204778801521550uL < _Count)
             {
                 ThrowAllocationFailure();
@@ -2159,12 +2159,12 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void FreeLy(std.ly* e)
+    internal unsafe static void FreeHeldPointer(std.ly* e)
     {
         delete((void*)*(long*)e);
     }
 
-    internal unsafe static std.ko* AllocateKo(ulong _Count, std.ko* unused)
+    internal unsafe static std.ko* AllocateNodes(ulong _Count, std.ko* unused)
     {
         void* memory = (void*)0;
         if (_Count != 0uL)
