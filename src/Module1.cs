@@ -378,7 +378,7 @@ internal partial class Module1
         return (string)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
-    internal unsafe static void ReleaseStdBuffer(std.ao* e)
+    internal unsafe static void FreeHeldPointer(std.ao* e)
     {
         delete((void*)*(long*)e);
     }
@@ -1516,7 +1516,7 @@ internal partial class Module1
         return mask;
     }
 
-    internal unsafe static void FreeExceptionHolder(std.ih* e)
+    internal unsafe static void FreeHeldPointer(std.ih* e)
     {
         delete((void*)*(long*)e);
     }
