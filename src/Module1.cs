@@ -338,7 +338,7 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void terminate();
 
-    internal unsafe static void delete(void* A_0, void* A_1)
+    internal unsafe static void delete(void* memory, void* place)
     {
     }
 
@@ -2062,7 +2062,7 @@ internal partial class Module1
         return (StringPair)GCHandle.FromIntPtr(new IntPtr(*(long*)e)).Target;
     }
 
-    internal unsafe static IISManagerFactory* ReturnManagerFactory(IISManagerFactory* e, IISManagerFactory* other)
+    internal unsafe static IISManagerFactory* AssignManagerFactory(IISManagerFactory* e, IISManagerFactory* other)
     {
         return e;
     }

@@ -21,7 +21,7 @@ public unsafe class HandlerTests
         }
     }
 
-    static IIS7Handlers* H(IntPtr e)
+    static IIS7Handlers* AsHandlers(IntPtr e)
     {
         return (IIS7Handlers*)e;
     }
@@ -98,18 +98,18 @@ public unsafe class HandlerTests
         {
             folder.Change(f => WithHandlers(f, "C:\\php", "", e =>
             {
-                HandlerCollection handlers = Module1.GetHandlerCollectionFromIis7(H(e));
-                Assert.Null(Module1.CreatePhpCgiHandler(H(e), "php", handlers, "", "5"));
-                Assert.Equal("C:\\php\\php-cgi.exe", Module1.CreatePhpCgiHandler(H(e), "php", handlers, "C:\\php", "5").ScriptProcessor);
-                Assert.Equal("C:\\php\\sapi\\php4isapi.dll", Module1.CreatePhpIsapiHandler(H(e), "php", handlers, "C:\\php", "4").ScriptProcessor);
-                Assert.Equal("C:\\perl\\bin\\perl.exe \"%s\" %s", Module1.CreatePerlCgiHandler(H(e), "pl", handlers, "C:\\perl").ScriptProcessor);
-                Assert.Equal("Python-py", Module1.CreatePythonCgiHandler(H(e), "py", handlers, "C:\\py").Name);
-                HandlerElement fastCgi = Module1.CreatePhpFastCgiHandler(H(e), "php", handlers, "C:\\php", "5", "-c x.ini");
+                HandlerCollection handlers = Module1.GetHandlerCollectionFromIis7(AsHandlers(e));
+                Assert.Null(Module1.CreatePhpCgiHandler(AsHandlers(e), "php", handlers, "", "5"));
+                Assert.Equal("C:\\php\\php-cgi.exe", Module1.CreatePhpCgiHandler(AsHandlers(e), "php", handlers, "C:\\php", "5").ScriptProcessor);
+                Assert.Equal("C:\\php\\sapi\\php4isapi.dll", Module1.CreatePhpIsapiHandler(AsHandlers(e), "php", handlers, "C:\\php", "4").ScriptProcessor);
+                Assert.Equal("C:\\perl\\bin\\perl.exe \"%s\" %s", Module1.CreatePerlCgiHandler(AsHandlers(e), "pl", handlers, "C:\\perl").ScriptProcessor);
+                Assert.Equal("Python-py", Module1.CreatePythonCgiHandler(AsHandlers(e), "py", handlers, "C:\\py").Name);
+                HandlerElement fastCgi = Module1.CreatePhpFastCgiHandler(AsHandlers(e), "php", handlers, "C:\\php", "5", "-c x.ini");
                 Assert.Equal("C:\\php\\php-cgi.exe|-c x.ini", fastCgi.ScriptProcessor);
                 Assert.Equal(3, handlers.Count);
-                Module1.ReplaceHandlerAtTop(H(e), fastCgi, handlers);
-                List<HandlerElement> created = Module1.CreateHandlersFromInfo(H(e), handlers, Module1.GetPerlCgiHandlerInfos(H(e), "C:\\perl"));
-                created.AddRange(Module1.CreateHandlersFromInfo(H(e), handlers, new List<HandlerInfo> { new HandlerInfo("Static-x", "*.x", "StaticFileModule", "*", "", "File") }));
+                Module1.ReplaceHandlerAtTop(AsHandlers(e), fastCgi, handlers);
+                List<HandlerElement> created = Module1.CreateHandlersFromInfo(AsHandlers(e), handlers, Module1.GetPerlCgiHandlerInfos(AsHandlers(e), "C:\\perl"));
+                created.AddRange(Module1.CreateHandlersFromInfo(AsHandlers(e), handlers, new List<HandlerInfo> { new HandlerInfo("Static-x", "*.x", "StaticFileModule", "*", "", "File") }));
                 handlers.AddRange(created);
             }));
             folder.Check(f =>
@@ -131,18 +131,18 @@ public unsafe class HandlerTests
         {
             folder.Change(f => WithHandlers(f, "C:\\cf", "C:\\wild", e =>
             {
-                HandlerCollection handlers = Module1.GetHandlerCollectionFromIis7(H(e));
-                List<HandlerElement> ssinc = Module1.CreateSsincHandlers(H(e), handlers);
+                HandlerCollection handlers = Module1.GetHandlerCollectionFromIis7(AsHandlers(e));
+                List<HandlerElement> ssinc = Module1.CreateSsincHandlers(AsHandlers(e), handlers);
                 Assert.Equal(new[] { "SSINC-htm", "SSINC-html" }, ToNames(ssinc));
                 Assert.Equal("*.html", ssinc[1].Path);
                 Assert.Equal("Script", ssinc[1].RequireAccess);
                 handlers.AddRange(ssinc);
-                List<HandlerElement> coldFusion = Module1.FilterHandlersByName(H(e), handlers);
+                List<HandlerElement> coldFusion = Module1.FilterHandlersByName(AsHandlers(e), handlers);
                 Assert.Equal(new[] { "cfmHandler" }, ToNames(coldFusion));
-                List<HandlerElement> copies = Module1.CopyHandlerList(H(e), f.getHandlerSection("Site").Handlers, coldFusion);
+                List<HandlerElement> copies = Module1.CopyHandlerList(AsHandlers(e), f.getHandlerSection("Site").Handlers, coldFusion);
                 Assert.True(copies[0].isEqualToHandlerListItem(coldFusion));
                 f.getHandlerSection("Site").Handlers.AddRange(copies);
-                Assert.Empty(Module1.FindHandlersByNames(H(e), new List<string> { "StaticFile" }));
+                Assert.Empty(Module1.FindHandlersByNames(AsHandlers(e), new List<string> { "StaticFile" }));
             }));
             Assert.Contains("path=\"*.htm\"", folder.AppHost);
             Assert.DoesNotContain("responseBufferLimit", folder.AppHost);
@@ -157,25 +157,25 @@ public unsafe class HandlerTests
         {
             WithHandlers(f, "C:\\cf", "C:\\wild", e =>
             {
-                HandlerCollection handlers = Module1.GetHandlerCollectionFromIis7(H(e));
-                List<HandlerElement> cf8 = Module1.ApplyHandlerTypeSettings(H(e), handlers, IHandlers.HandlerType.IHandlers_HandlerType_HT_COLDFUSION8);
+                HandlerCollection handlers = Module1.GetHandlerCollectionFromIis7(AsHandlers(e));
+                List<HandlerElement> cf8 = Module1.ApplyHandlerTypeSettings(AsHandlers(e), handlers, IHandlers.HandlerType.IHandlers_HandlerType_HT_COLDFUSION8);
                 Assert.Equal(9, cf8.Count);
                 Assert.Equal("None", cf8[8].RequireAccess);
                 Assert.True(cf8[8].GetAttribute("responseBufferLimit").IsInheritedFromDefaultValue);
                 Assert.False(cf8[0].GetAttribute("responseBufferLimit").IsInheritedFromDefaultValue);
                 Assert.Equal(0L, cf8[0].ResponseBufferLimit);
                 Assert.Equal("", cf8[0].RequireAccess);
-                Assert.Equal("ColdFusion9-wildcard", Module1.ApplyHandlerTypeSettings(H(e), handlers, IHandlers.HandlerType.IHandlers_HandlerType_HT_COLDFUSION9)[8].Name);
+                Assert.Equal("ColdFusion9-wildcard", Module1.ApplyHandlerTypeSettings(AsHandlers(e), handlers, IHandlers.HandlerType.IHandlers_HandlerType_HT_COLDFUSION9)[8].Name);
             });
             WithHandlers(f, "C:\\php", "-c x.ini", e =>
             {
-                HandlerCollection handlers = Module1.GetHandlerCollectionFromIis7(H(e));
-                List<HandlerElement> fastCgi = Module1.ApplyHandlerTypeSettings(H(e), handlers, IHandlers.HandlerType.IHandlers_HandlerType_HT_PHP5_FASTCGI);
+                HandlerCollection handlers = Module1.GetHandlerCollectionFromIis7(AsHandlers(e));
+                List<HandlerElement> fastCgi = Module1.ApplyHandlerTypeSettings(AsHandlers(e), handlers, IHandlers.HandlerType.IHandlers_HandlerType_HT_PHP5_FASTCGI);
                 Assert.Equal("C:\\php\\php-cgi.exe|-c x.ini", fastCgi[0].ScriptProcessor);
                 Assert.False(fastCgi[2].GetAttribute("responseBufferLimit").IsInheritedFromDefaultValue);
-                List<HandlerElement> module = Module1.ApplyHandlerTypeSettings(H(e), handlers, IHandlers.HandlerType.IHandlers_HandlerType_HT_PHP5_MODULE);
+                List<HandlerElement> module = Module1.ApplyHandlerTypeSettings(AsHandlers(e), handlers, IHandlers.HandlerType.IHandlers_HandlerType_HT_PHP5_MODULE);
                 Assert.Equal("C:\\php\\php5isapi.dll", module[0].ScriptProcessor);
-                Assert.Empty(Module1.ApplyHandlerTypeSettings(H(e), handlers, (IHandlers.HandlerType)99));
+                Assert.Empty(Module1.ApplyHandlerTypeSettings(AsHandlers(e), handlers, (IHandlers.HandlerType)99));
             });
         }
     }
