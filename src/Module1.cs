@@ -426,7 +426,7 @@ internal partial class Module1
     {
         // A zero count allocates nothing and returns null without reporting a failure. Callers
         // must treat null as valid when they asked for zero elements.
-        void* memory = (void*)0;
+        void* memory = null;
         if (_Count != 0uL)
         {
             // The cap keeps 32 * _Count within 64 bits. 576460752303423487 is (2^64 - 1) / 32, so
@@ -436,13 +436,13 @@ internal partial class Module1
                 // The failure path returns null after the throw call, so the code after it never
                 // sees a block that is too small.
                 ThrowAllocationFailure();
-                return (std.ax*)null;
+                return null;
             }
             memory = @new(32uL * _Count);
             if (memory == null)
             {
                 ThrowAllocationFailure();
-                return (std.ax*)null;
+                return null;
             }
         }
         return (std.ax*)memory;
@@ -1549,7 +1549,7 @@ internal partial class Module1
 
     internal unsafe static std.im* AllocateNodes(ulong _Count, std.im* unused)
     {
-        void* memory = (void*)0;
+        void* memory = null;
         if (_Count != 0uL)
         {
             // This is the same overflow guard for 72-byte elements: 256204778801521550 is (2^64 -
@@ -1557,13 +1557,13 @@ internal partial class Module1
             if (256204778801521550uL < _Count)
             {
                 ThrowAllocationFailure();
-                return (std.im*)null;
+                return null;
             }
             memory = @new(72uL * _Count);
             if (memory == null)
             {
                 ThrowAllocationFailure();
-                return (std.im*)null;
+                return null;
             }
         }
         return (std.im*)memory;
@@ -1610,7 +1610,7 @@ internal partial class Module1
 
     internal unsafe static std.jc* AllocateNodes(ulong _Count, std.jc* unused)
     {
-        void* memory = (void*)0;
+        void* memory = null;
         if (_Count != 0uL)
         {
             // This is the same overflow guard for 96-byte elements: 192153584101141162 is (2^64 -
@@ -1618,13 +1618,13 @@ internal partial class Module1
             if (192153584101141162uL < _Count)
             {
                 ThrowAllocationFailure();
-                return (std.jc*)null;
+                return null;
             }
             memory = @new(96uL * _Count);
             if (memory == null)
             {
                 ThrowAllocationFailure();
-                return (std.jc*)null;
+                return null;
             }
         }
         return (std.jc*)memory;
@@ -1969,32 +1969,25 @@ internal partial class Module1
     internal unsafe static void CopyApplicationPoolProcessModel(IISApplicationPools* e, ApplicationPool src, ApplicationPool dst)
     {
         dst.ProcessModel.IdentityType = src.ProcessModel.IdentityType;
-        TimeSpan idleTimeout = src.ProcessModel.IdleTimeout;
-        dst.ProcessModel.IdleTimeout = idleTimeout;
+        dst.ProcessModel.IdleTimeout = src.ProcessModel.IdleTimeout;
         dst.ProcessModel.MaxProcesses = src.ProcessModel.MaxProcesses;
         dst.ProcessModel.Password = src.ProcessModel.Password;
         dst.ProcessModel.PingingEnabled = src.ProcessModel.PingingEnabled;
-        TimeSpan pingInterval = src.ProcessModel.PingInterval;
-        dst.ProcessModel.PingInterval = pingInterval;
-        TimeSpan pingResponseTime = src.ProcessModel.PingResponseTime;
-        dst.ProcessModel.PingResponseTime = pingResponseTime;
-        TimeSpan shutdownTimeLimit = src.ProcessModel.ShutdownTimeLimit;
-        dst.ProcessModel.ShutdownTimeLimit = shutdownTimeLimit;
-        TimeSpan startupTimeLimit = src.ProcessModel.StartupTimeLimit;
-        dst.ProcessModel.StartupTimeLimit = startupTimeLimit;
+        dst.ProcessModel.PingInterval = src.ProcessModel.PingInterval;
+        dst.ProcessModel.PingResponseTime = src.ProcessModel.PingResponseTime;
+        dst.ProcessModel.ShutdownTimeLimit = src.ProcessModel.ShutdownTimeLimit;
+        dst.ProcessModel.StartupTimeLimit = src.ProcessModel.StartupTimeLimit;
         dst.ProcessModel.UserName = src.ProcessModel.UserName;
         dst.Cpu.Action = src.Cpu.Action;
         dst.Cpu.Limit = src.Cpu.Limit;
-        TimeSpan resetInterval = src.Cpu.ResetInterval;
-        dst.Cpu.ResetInterval = resetInterval;
+        dst.Cpu.ResetInterval = src.Cpu.ResetInterval;
         dst.Cpu.SmpAffinitized = src.Cpu.SmpAffinitized;
         dst.Cpu.SmpProcessorAffinityMask = src.Cpu.SmpProcessorAffinityMask;
         dst.Cpu.SmpProcessorAffinityMask2 = src.Cpu.SmpProcessorAffinityMask2;
         dst.ManagedPipelineMode = src.ManagedPipelineMode;
         dst.ManagedRuntimeVersion = src.ManagedRuntimeVersion;
         dst.Enable32BitAppOnWin64 = src.Enable32BitAppOnWin64;
-        TimeSpan time = src.Recycling.PeriodicRestart.Time;
-        dst.Recycling.PeriodicRestart.Time = time;
+        dst.Recycling.PeriodicRestart.Time = src.Recycling.PeriodicRestart.Time;
         dst.Recycling.PeriodicRestart.Requests = src.Recycling.PeriodicRestart.Requests;
         dst.Recycling.PeriodicRestart.Memory = src.Recycling.PeriodicRestart.Memory;
         dst.Recycling.PeriodicRestart.PrivateMemory = src.Recycling.PeriodicRestart.PrivateMemory;
@@ -2096,20 +2089,20 @@ internal partial class Module1
 
     internal unsafe static std.bg* AllocateNodes(ulong _Count, std.bg* unused)
     {
-        void* memory = (void*)0;
+        void* memory = null;
         if (_Count != 0uL)
         {
             // This is the same overflow guard for 72-byte elements as the std.im overload uses.
             if (256204778801521550uL < _Count)
             {
                 ThrowAllocationFailure();
-                return (std.bg*)null;
+                return null;
             }
             memory = @new(72uL * _Count);
             if (memory == null)
             {
                 ThrowAllocationFailure();
-                return (std.bg*)null;
+                return null;
             }
         }
         return (std.bg*)memory;
@@ -2166,7 +2159,7 @@ internal partial class Module1
 
     internal unsafe static std.ko* AllocateNodes(ulong _Count, std.ko* unused)
     {
-        void* memory = (void*)0;
+        void* memory = null;
         if (_Count != 0uL)
         {
             // This is the same overflow guard for 64-byte elements: 288230376151711743 is (2^64 -
@@ -2174,13 +2167,13 @@ internal partial class Module1
             if (288230376151711743uL < _Count)
             {
                 ThrowAllocationFailure();
-                return (std.ko*)null;
+                return null;
             }
             memory = @new(64uL * _Count);
             if (memory == null)
             {
                 ThrowAllocationFailure();
-                return (std.ko*)null;
+                return null;
             }
         }
         return (std.ko*)memory;
