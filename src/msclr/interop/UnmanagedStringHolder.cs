@@ -15,8 +15,7 @@ namespace msclr.interop
         /// </summary>
         public unsafe UnmanagedStringHolder(char** _to_object, string _from_object)
         {
-            IntPtr _temp = Marshal.StringToHGlobalUni(_from_object);
-            _ip = _temp;
+            _ip = Marshal.StringToHGlobalUni(_from_object);
             *_to_object = (char*)_ip.ToPointer();
         }
 
