@@ -883,10 +883,7 @@ using System.Xml;
                 if (m_manager != null)
                 {
                     Module1.logmsg("ServerManagerFactory::invalidate()");
-                    if (m_manager != null)
-                    {
-                        m_manager.Dispose();
-                    }
+                    m_manager.Dispose();
                     m_manager = null;
                     // The mutex is released together with the manager, because getManager takes it
                     // when it creates the manager. The lock therefore lasts for as long as one
@@ -1103,10 +1100,7 @@ using System.Xml;
                         Module1.logmsg(String.Format("Unable to release exclusive task mutex: {0}", ex.Message));
                     }
                     
-                    if (m_exclusiveTask != null)
-                    {
-                        m_exclusiveTask.Dispose();
-                    }
+                    m_exclusiveTask.Dispose();
                     m_exclusiveTask = null;
                 }
             }
